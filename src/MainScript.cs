@@ -805,7 +805,7 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 		ChangeTime ( startStageNo );
 	}
 
-  public void NotificationText( string _text, AudioClip _se, float displayTime, bool _isJP )
+  public void NotificationText( string _text, AudioClip _se = null, float displayTime = 5f, bool _isJP = false )
 	{
 
 		if (MoveCamera.Instance.notificationCoroutine != null) {
@@ -817,9 +817,8 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
     {
 		  SoundManager.Instance.PlaySE( _se );
     }
-		// displayTime is ignored and the message always shows for 5 seconds. Any notification
-		// still showing is stopped first so two slides do not fight.
-		MoveCamera.Instance.notificationCoroutine = StartCoroutine(DisplayNotification(_text, 5, _isJP ));
+		// Any notification still showing is stopped first so two slides do not fight.
+		MoveCamera.Instance.notificationCoroutine = StartCoroutine(DisplayNotification(_text, displayTime, _isJP ));
 	}
 
 	public IEnumerator DisplayNotification(string _text, float displayTime, bool _isJP)
@@ -919,7 +918,7 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 		SoundManager.Instance.PlaySE( SoundManager.Instance.SE_switch );
 		if( MoveCamera.Instance.settingPanel.activeSelf )
 		{
-			if( MoveCamera.Instance.state == MoveCamera.GameState.Title )
+			if( MoveCamera.Instance.state == MoveCamera.GameState.Ready )
 			{
 		    MoveCamera.Instance.titlePanel.SetActive(true);
 			}
@@ -968,7 +967,7 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 		SoundManager.Instance.PlaySE( SoundManager.Instance.SE_switch );
 		if( MoveCamera.Instance.statusPanel.activeSelf )
 		{
-			if( MoveCamera.Instance.state == MoveCamera.GameState.Title )
+			if( MoveCamera.Instance.state == MoveCamera.GameState.Ready )
 			{
 		    MoveCamera.Instance.titlePanel.SetActive(true);
 			}

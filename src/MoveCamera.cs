@@ -1100,11 +1100,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		title.SetActive (false);
 		stageSelect.GetComponent<Image> ().enabled = true;
 		letterBox.SetActive (true);
-		// Stage select is only shown on devices that support image effects.
 		if (SystemInfo.supportsImageEffects) {
 			SingletonMonoBehaviour<SystemManager>.Instance.SetBlur (false);
-			stageSelect.SetActive (true);
 		}
+		stageSelect.SetActive (true);
 	}
 
 /// <summary>

@@ -119,7 +119,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         }
     }
 
-    public IEnumerator FadeBGM(AudioSource _audioSource, float _fromVol, float _toVol, float _time)
+    public IEnumerator FadeBGM(AudioSource _audioSource, float _fromVol, float _toVol, float _time = 2f)
     {
         if (!PlayerPrefsEx.GetBool("BGM")) { yield break; }
         float time = 0.0f;

@@ -68,10 +68,9 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
 
     void Update()
     {
-        // The Escape key is the Android back button; the arrow key is read with GetKey, so holding
-        // it fires on every frame.
+        // The Escape key is the Android back button; the arrow key does the same, both on release.
         if (Input.GetKeyUp(KeyCode.Escape) ||
-            Input.GetKey(KeyCode.LeftArrow))
+            Input.GetKeyUp(KeyCode.LeftArrow))
         {
             switch (SingletonMonoBehaviour<MoveCamera>.Instance.state)
             {
@@ -334,7 +333,7 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
     }
 
     //UIのImageの色を変更。
-    public static IEnumerator FadeImageColor(Image _image, Color _fromColor, Color _toColor, float waitTime, float fadeTime, bool display)
+    public static IEnumerator FadeImageColor(Image _image, Color _fromColor, Color _toColor, float waitTime, float fadeTime, bool display = false)
     {
         Debug.Log("FadeImageColor");
         yield return new WaitForSeconds(waitTime);
@@ -356,7 +355,7 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         }
     }
 
-    public static IEnumerator FadeCanvasGrounp(CanvasGroup _canvasGroup, float waitTime, float fadeTime, bool display)
+    public static IEnumerator FadeCanvasGrounp(CanvasGroup _canvasGroup, float waitTime, float fadeTime, bool display = false)
     {
         yield return new WaitForSeconds(waitTime);
 
@@ -380,7 +379,7 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
     }
 
     //UIのTextのaの値を変更
-    public static IEnumerator FadeText(Text _text, float waitTime, float fadeTime, bool display)
+    public static IEnumerator FadeText(Text _text, float waitTime, float fadeTime, bool display = false)
     {
         yield return new WaitForSeconds(waitTime);
 
