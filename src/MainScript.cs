@@ -940,18 +940,18 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 			bool _isSmooth = PlayerPrefsEx.GetBool( "PERFORMANCE" );
 			MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<Image>().color = _isSmooth ? _onColor : _offColor;
 			MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<Image>().color = _isSmooth ? _offColor : _onColor;
-			MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _onColor : _offColor;
-			MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _onColor : _offColor;
-			MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _offColor : _onColor;
-			MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _offColor : _onColor;
+			MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _onColor : _offColor;
+			MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _onColor : _offColor;
+			MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _offColor : _onColor;
+			MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _offColor : _onColor;
 
 			bool _isDrag = PlayerPrefsEx.GetBool( "CONTROL" );
 			MoveCamera.Instance.settingControlBtn_Drag.GetComponent<Image>().color = _isDrag ? _onColor : _offColor;
 			MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<Image>().color = _isDrag ? _offColor : _onColor;
-			MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isDrag ? _onColor : _offColor;
-			MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isDrag ? _onColor : _offColor;
-			MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isDrag ? _offColor : _onColor;
-			MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isDrag ? _offColor : _onColor;
+			MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _onColor : _offColor;
+			MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _onColor : _offColor;
+			MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _offColor : _onColor;
+			MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _offColor : _onColor;
 
 			if( SystemInfo.graphicsMemorySize < 512 )
 			{
@@ -1220,10 +1220,10 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 
 		MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<Image>().color = _isSmooth ? _onColor : _offColor;
 		MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<Image>().color = _isSmooth ? _offColor : _onColor;
-		MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _onColor : _offColor;
-		MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _onColor : _offColor;
-		MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _offColor : _onColor;
-		MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isSmooth ? _offColor : _onColor;
+		MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _onColor : _offColor;
+		MoveCamera.Instance.settingPerformanceBtn_Smooth.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _onColor : _offColor;
+		MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _offColor : _onColor;
+		MoveCamera.Instance.settingPerformanceBtn_Beautiful.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isSmooth ? _offColor : _onColor;
 
 		ChangePerformance();
 	}
@@ -1236,10 +1236,10 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 
 		MoveCamera.Instance.settingControlBtn_Drag.GetComponent<Image>().color = _isDrag ? _onColor : _offColor;
 		MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<Image>().color = _isDrag ? _offColor : _onColor;
-		MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isDrag ? _onColor : _offColor;
-		MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isDrag ? _onColor : _offColor;
-		MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>().color = _isDrag ? _offColor : _onColor;
-		MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>().color = _isDrag ? _offColor : _onColor;
+		MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _onColor : _offColor;
+		MoveCamera.Instance.settingControlBtn_Drag.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _onColor : _offColor;
+		MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().EN_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _offColor : _onColor;
+		MoveCamera.Instance.settingControlBtn_Tilt.GetComponent<LocalizeObj>().JP_Obj.GetComponentInChildren<Text>(true).color = _isDrag ? _offColor : _onColor;
 
 		if( _isDrag )
 		{
