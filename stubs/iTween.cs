@@ -22,7 +22,7 @@ public class iTween : MonoBehaviour
     float time, delay, elapsed;
     EaseType ease;
     LoopType loop;
-    Vector3 from, to;
+    Vector3 from, to, moved;
 
     public static Hashtable Hash(params object[] args)
     {
@@ -134,10 +134,17 @@ public class iTween : MonoBehaviour
         elapsed += dt;
         float k = time <= 0 ? 1 : Mathf.Clamp01(elapsed / time);
         float e = Ease(ease, forward ? k : 1 - k);
-        Vector3 v = type == "rotate"
-            ? new Vector3(Mathf.LerpAngle(from.x, to.x, e), Mathf.LerpAngle(from.y, to.y, e), Mathf.LerpAngle(from.z, to.z, e))
-            : from + (to - from) * e;
-        Apply(v);
+        if ((string)args["method"] == "by")
+        {
+            // moves by the change since the last frame, so a position set meanwhile stays
+            Vector3 offset = (to - from) * e;
+            Apply(Current() + offset - moved);
+            moved = offset;
+        }
+        else if (type == "rotate")
+            Apply(new Vector3(Mathf.LerpAngle(from.x, to.x, e), Mathf.LerpAngle(from.y, to.y, e), Mathf.LerpAngle(from.z, to.z, e)));
+        else
+            Apply(from + (to - from) * e);
         if (k < 1) return;
         switch (loop)
         {

@@ -15,12 +15,13 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected readonly List<string> printed = new List<string>();
+    protected readonly List<string> logs = new List<string>();
 
     protected GameTest()
     {
         Program.Start(false, null);
         Engine.Print = printed.Add;
-        Engine.PrintLog = _ => { };
+        Engine.PrintLog = logs.Add;
     }
 
     /// <summary>Starts the app; a later launch (the tutorial done) unless firstLaunch.</summary>
@@ -39,6 +40,13 @@ public abstract class GameTest : IDisposable
 
     /// <summary>From the title to a run on the stage shown.</summary>
     protected static void StartRun() => Do("press title", "wait 1", "press stageSelect", "wait 0.5");
+
+    /// <summary>The run so far has flown this far.</summary>
+    protected static void FlyTo(float z)
+    {
+        Move.transform.position = new Vector3(0, 20, z);
+        Do("wait 0.05");
+    }
 
     protected static GameObject Obj(string name) => Engine.Find(name);
     protected static bool Shown(string name) => Engine.Find(name) != null;
