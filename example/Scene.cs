@@ -209,6 +209,9 @@ public static class Scene
 
         GameObject titlePanel = Group("titlePanel", canvas);
         GameObject title = Btn("title", titlePanel, () => move.DisplayStageSelect());
+        var logo = Ui("titleLogo", title, typeof(Image), typeof(LocalizeImage)).GetComponent<LocalizeImage>();
+        logo.englishImage = new Sprite("logo_EN");
+        logo.japaneseImage = new Sprite("logo_JP");
         Label("tapToStart", title, "TAP TO START").gameObject.AddComponent<BlinkUI>();
         GameObject stageSelect = Ui("stageSelect", titlePanel, typeof(Image), typeof(SwipeSelectStage));
         Anchor(stageSelect, 0, 0.4f, 1, 0.6f);
