@@ -152,8 +152,9 @@ public static class Scene
         Obj("AnalyticsManager", null, typeof(AnalyticsManager));
         var levels = Obj("LevelManager", null, typeof(LevelManager)).GetComponent<LevelManager>();
         levels.levelUpDistance = new[] { 0, 500, 1000, 1500, 2000, 2500, 3000, 4000, 5000, 6000, 8000 };
-        levels.speedPrice = new[] { 0, 100, 200, 400, 600, 800, 1000, 1300, 1600, 2000, 2500, 0 };
-        levels.timePrice = new[] { 0, 100, 200, 400, 600, 800, 1000, 1300, 1600, 2000, 2500, 0 };
+        // grade 11 is the top: nothing is sold there, so no one reaches its price
+        levels.speedPrice = new[] { 0, 100, 200, 400, 600, 800, 1000, 1300, 1600, 2000, 2500, int.MaxValue };
+        levels.timePrice = new[] { 0, 100, 200, 400, 600, 800, 1000, 1300, 1600, 2000, 2500, int.MaxValue };
         var colors = Obj("ColorManager", null, typeof(ColorManager)).GetComponent<ColorManager>();
         colors.worldColorList = Enumerable.Range(0, MoveCamera.MAXLEVEL + 1).Select(Stage).ToArray();
         GameObject soundObj = Obj("SoundManager", null, typeof(SoundManager));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
@@ -20,6 +21,9 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Program.Start(false, null);
+        // a new phone is a new process: the purchasing set-up that InAppPurcahse keeps in static fields starts over
+        foreach (string field in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            typeof(InAppPurcahse).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Engine.Print = printed.Add;
         Engine.PrintLog = logs.Add;
     }
