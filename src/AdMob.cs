@@ -17,6 +17,7 @@ public class AdMob : MonoBehaviour {
 
 	void Start() {
 		RequestInterstitial();
+		RequestRewardBasedVideo();
 	}
 
 	public void RequestSmartBanner() {
