@@ -313,6 +313,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waiting;
         internal float waitUntil;
+        internal int lastFrame = -1;
         internal bool done;
     }
 

@@ -324,7 +324,8 @@ namespace UnityHost
 
         static void Step(Coroutine c)
         {
-            if (c.done) return;
+            // as in Unity, a coroutine goes on once a frame: one started in this frame goes on in the next
+            if (c.done || c.lastFrame == Time.frameCount) return;
             switch (c.waiting)
             {
                 case WaitForSeconds _ when Time.time < c.waitUntil - 1e-5f: return;
@@ -332,6 +333,7 @@ namespace UnityHost
                 case Coroutine inner when !inner.done: return;
             }
             c.waiting = null;
+            c.lastFrame = Time.frameCount;
             while (c.stack.Count > 0)
             {
                 IEnumerator top = c.stack.Peek();
