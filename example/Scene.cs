@@ -131,9 +131,10 @@ public static class Scene
             topColor = new Color(0.1f + k * 0.6f, 0.3f, 0.8f - k * 0.5f),
             bottomColor = new Color(0.8f, 0.7f - k * 0.3f, 0.6f),
             fogColor = new Color(0.7f, 0.75f, 0.8f - k * 0.3f),
+            fogDistance = (40 + i) / 10000f,
             bloomColor = new Color(1f, 0.9f, 0.8f),
-            bloomThreshold = 0.7f + k * 0.1f,
-            bloomIntensity = 1f + k,
+            bloomThreshold = (70 + i) / 100f,
+            bloomIntensity = (10 + i) / 10f,
             bloomSoftness = 0.5f,
             lightMap = new Texture2D(1, 1) { name = "Lightmap" + i },
         };
