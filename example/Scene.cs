@@ -214,7 +214,7 @@ public static class Scene
         var logo = Ui("titleLogo", title, typeof(Image), typeof(LocalizeImage)).GetComponent<LocalizeImage>();
         logo.englishImage = new Sprite("logo_EN");
         logo.japaneseImage = new Sprite("logo_JP");
-        Label("tapToStart", title, "TAP TO START").gameObject.AddComponent<BlinkUI>();
+        Label("tapToStart", title, "TAP TO START").gameObject.AddComponent<BlinkUI>().color2 = new Color(1, 1, 1, 0.2f);
         GameObject stageSelect = Ui("stageSelect", titlePanel, typeof(Image), typeof(SwipeSelectStage));
         Anchor(stageSelect, 0, 0.4f, 1, 0.6f);
         Label("levelText_stageSelect", stageSelect, "");
@@ -491,6 +491,10 @@ public static class Scene
         enemy.AddComponent<Animator>();
         enemy.AddComponent<EnemyScript>();
         enemy.AddComponent<AutoActiveFalse>().distance = -20;
+        var clamp = enemy.AddComponent<ClampPosition>();
+        clamp.isClampY = true;
+        clamp.minY = 1;
+        clamp.maxY = 40;
         main.enemyBirdPrefab = Prefab(enemy);
         GameObject Ally(string name, AllyScript.AnimalType type, int points, float lift)
         {
