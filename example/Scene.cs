@@ -58,8 +58,9 @@ public static class Scene
         rt.anchorMax = new Vector2(x1, y1);
     }
 
-    static Slider Slider(string name, GameObject parent, float value, Action<Slider> onChange)
+    static Slider Slider(string name, string label, GameObject parent, float value, Action<Slider> onChange)
     {
+        Label(label, parent, "");
         var s = Ui(name, parent, typeof(Slider)).GetComponent<Slider>();
         s.value = value;
         s.onValueChanged.AddListener(_ => onChange(s));
@@ -372,35 +373,24 @@ public static class Scene
             category = Btn(list.name.Replace("List", "") + "CategoryBtn", categories, () => { debugManager.OpenCategory(list); debugManager.ActiveButton(category); });
             list.SetActive(list == fx);
         }
-        Slider("fogDistanceSlider", fx, 0, s => debugManager.SliderValueChangeFogDistance(s));
-        Label("fogDistanceSliderText", fx, "");
-        Slider("lightPowerSlider", fx, 1, s => debugManager.SliderValueChangeLightPower(s));
-        Label("lightPowerSliderText", fx, "");
+        Slider("fogDistanceSlider", "fogDistanceSliderText", fx, 0, s => debugManager.SliderValueChangeFogDistance(s));
+        Slider("lightPowerSlider", "lightPowerSliderText", fx, 1, s => debugManager.SliderValueChangeLightPower(s));
         Toggle("bloomToggle", fx, true, t => debugManager.EnableBloom(t));
-        foreach (string part in new[] { "Threshold", "Intensity", "Softness" })
-        {
-            MethodInfo m = typeof(DebugManager).GetMethod("SliderValueChangeBloom" + part);
-            Slider("bloom" + part + "Slider", fx, 0, s => m.Invoke(debugManager, new object[] { s }));
-            Label("bloom" + part + "ValueText", fx, "");
-        }
+        Slider("bloomThresholdSlider", "bloomThresholdValueText", fx, 0, s => debugManager.SliderValueChangeBloomThreshold(s));
+        Slider("bloomIntensitySlider", "bloomIntensityValueText", fx, 0, s => debugManager.SliderValueChangeBloomIntensity(s));
+        Slider("bloomSoftnessSlider", "bloomSoftnessValueText", fx, 0, s => debugManager.SliderValueChangeBloomSoftness(s));
         Toggle("lensCurveToggle", fx, false, t => debugManager.EnableLensCurve(t));
-        Slider("lensCurveSlider", fx, 0, s => debugManager.SliderValueChangeLensCurve(s));
-        Label("rensCurveValueText", fx, "");
-        Slider("snowSlider", fx, 0, s => debugManager.SliderChangeSnowValue(s));
-        Label("snowValueText", fx, "");
-        Slider("fieldOfViewSlider", fx, 80, s => debugManager.SliderChangeFieldOfView(s));
-        Label("fieldOfViewText", fx, "");
+        Slider("lensCurveSlider", "rensCurveValueText", fx, 0, s => debugManager.SliderValueChangeLensCurve(s));
+        Slider("snowSlider", "snowValueText", fx, 0, s => debugManager.SliderChangeSnowValue(s));
+        Slider("fieldOfViewSlider", "fieldOfViewText", fx, 80, s => debugManager.SliderChangeFieldOfView(s));
         Btn("ChangeFXBtn", fx, () => main.ChangeFX(), "FX");
         Btn("ChangeFogBtn", fx, () => main.ChangeFog(), "FOG");
         Toggle("curveToggle", fx, true, t => main.ChangeCurve(t));
         Ui("curveHandle", fx, typeof(DragCurvedWorld)).GetComponent<DragCurvedWorld>().CurvedWorldController = cam.GetComponent<CurvedWorld_Controller>();
 
-        Slider("maxSpeedSlider", game, 0, s => debugManager.SliderChangeMaxSpeed(s));
-        Label("maxSpeedText", game, "");
-        Slider("minSpeedSlider", game, 0, s => debugManager.SliderChangeMinSpeed(s));
-        Label("minSpeedText", game, "");
-        Slider("maxEnergySlider", game, 0, s => debugManager.SliderChangeMaxEnergy(s));
-        Label("maxEnergyText", game, "");
+        Slider("maxSpeedSlider", "maxSpeedText", game, 0, s => debugManager.SliderChangeMaxSpeed(s));
+        Slider("minSpeedSlider", "minSpeedText", game, 0, s => debugManager.SliderChangeMinSpeed(s));
+        Slider("maxEnergySlider", "maxEnergyText", game, 0, s => debugManager.SliderChangeMaxEnergy(s));
         Toggle("shieldToggle", game, false, t => main.ChangeShield(t));
         Toggle("createTreeToggle", game, true, t => main.ChangeCreateTree(t));
         Btn("StopCameraBtn", game, () => main.StopCamera(), "STOP CAMERA");

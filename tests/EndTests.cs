@@ -35,17 +35,6 @@ public class EndTests : GameTest
     }
 
     [Fact]
-    public void SkipEndsTheGame()
-    {
-        PlayerPrefs.SetInt("BEST_DISTANCE", 100);
-        Launch();
-        StartRun();
-        Move.Crash();
-        Do("wait 1.2", "press chanceSkipBtn");
-        Assert.Equal(MoveCamera.GameState.Finish, Move.state);
-    }
-
-    [Fact]
     public void AReviveProtectsAndPutsTheBirdBackAndASecondCrashEndsThroughTheReviveVideo()
     {
         PlayerPrefs.SetInt("BEST_DISTANCE", 100);

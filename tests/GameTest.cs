@@ -45,6 +45,16 @@ public abstract class GameTest : IDisposable
     /// <summary>From the title to a run on the stage shown.</summary>
     protected static void StartRun() => Do("press title", "wait 1", "press stageSelect", "wait 0.5");
 
+    /// <summary>A run with a best saved, crashed: the revive offer.</summary>
+    protected void CrashIntoTheChance(bool debug = false)
+    {
+        PlayerPrefs.SetInt("BEST_DISTANCE", 100);
+        Launch(debug: debug);
+        StartRun();
+        Move.Crash();
+        Do("wait 1.2");
+    }
+
     /// <summary>The run so far has flown this far.</summary>
     protected static void FlyTo(float z)
     {

@@ -79,11 +79,8 @@ public class PauseTests : GameTest
     [Fact]
     public void TheBackKeyIsIgnoredInTheChanceStateAndRetriesOnTheResult()
     {
-        PlayerPrefs.SetInt("BEST_DISTANCE", 100);
-        Launch();
-        StartRun();
-        Move.Crash();
-        Do("wait 1.2", "key Escape");
+        CrashIntoTheChance();
+        Do("key Escape");
         Assert.Equal(MoveCamera.GameState.Chance, Move.state);
 
         Do("press chanceSkipBtn", "key Escape");

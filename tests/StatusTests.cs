@@ -111,11 +111,7 @@ public class StatusTests : GameTest
     public void APurchasedPlayerGetsNoAdsAndItsRewardsAtOnce()
     {
         PlayerPrefs.SetInt("IS_PURCHASED_USER", 1);
-        PlayerPrefs.SetInt("BEST_DISTANCE", 100);
-        Launch(debug: true);
-        StartRun();
-        Move.Crash();
-        Do("wait 1.2");
+        CrashIntoTheChance(debug: true);
         Assert.True(Shown("chanceContinueImage"));
         Assert.False(Shown("chanceVideoImage"));
         Do("press chanceReviveBtn", "wait 2");
