@@ -53,6 +53,13 @@ public class PauseTests : GameTest
         Assert.Equal(MoveCamera.GameState.Pause, Move.state);
         Do("key LeftArrow", "wait 1.6");
         Assert.Equal(MoveCamera.GameState.Play, Move.state);
+        Input.SetKey(KeyCode.LeftArrow, true);
+        Do("wait 0.1");
+        Assert.Equal(MoveCamera.GameState.Play, Move.state);
+        Input.SetKey(KeyCode.LeftArrow, false);
+        Do("wait 0.05");
+        Assert.Equal(MoveCamera.GameState.Pause, Move.state);
+        Do("key Escape", "wait 1.6");
         Do("background", "foreground");
         Assert.Equal(MoveCamera.GameState.Pause, Move.state);
     }

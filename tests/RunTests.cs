@@ -115,6 +115,8 @@ public class RunTests : GameTest
         Assert.Equal("1000M", Text("notificationText_EN"));
         Assert.InRange(Main.currentStageNo, 1, 2);
         Assert.Same(SoundManager.Instance.SE_Bell, SE.clip);
+        Do("wait 3.6");
+        Assert.False(Shown("notification"));
     }
 
     [Fact]

@@ -80,6 +80,15 @@ public class StageSelectTests : GameTest
     }
 
     [Fact]
+    public void WithoutImageEffectsTheTitleTapStillShowsTheStageSelect()
+    {
+        Device.SupportsImageEffects = false;
+        Launch();
+        Do("press title", "wait 1");
+        Assert.True(Shown("stageSelect"));
+    }
+
+    [Fact]
     public void ASwipeChangesOneStageAndAShortOneNone()
     {
         PlayerPrefs.SetInt("LEVEL", 5);
