@@ -54,7 +54,6 @@ namespace UnityEngine
         internal static void SetAcceleration(Vector3 a) => acceleration = a;
         internal static bool MouseHeld => mouseHeld;
 
-        internal static void BeginFrame() { }
         internal static void EndFrame()
         {
             before.Clear();

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 namespace UnityHost
@@ -87,7 +86,6 @@ namespace UnityHost
         public static void Frame()
         {
             Time.Advance(FrameTime);
-            Input.BeginFrame();
             foreach (MonoBehaviour b in behaviours.ToArray()) Started(b);
             fixedTime += Time.deltaTime;
             while (fixedTime >= FrameTime - 1e-6f)
