@@ -83,6 +83,20 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void TheBirdStaysBetweenTheGroundAndTheCeiling()
+    {
+        Launch();
+        StartRun();
+        Main.isDebugShield = true;
+        Do("touch 210 375", "move 210 75", "wait 2");
+        Assert.InRange(Move.transform.position.y, 0.5f, 1f);
+        Assert.True(Main.player.transform.position.y >= 0);
+        Do("move 210 675", "wait 3");
+        Assert.InRange(Move.transform.position.y, 38f, Move.clampHeight - 1);
+        Assert.True(Main.player.transform.position.y <= Move.clampHeight);
+    }
+
+    [Fact]
     public void TiltSteersAgainstTheTiltAtTheStart()
     {
         PlayerPrefs.SetInt("CONTROL", 0);
@@ -124,6 +138,9 @@ public class RunTests : GameTest
     {
         Launch();
         Assert.Equal(7, Active(Main.groundBox));
+        var slotsX = Main.groundPrefab.SelectMany(g => g.GetComponent<ChildObjPos>().childPosition).Select(p => p.x);
+        Assert.All(Main.houseBox.transform.Cast<Transform>(), h => Assert.Contains(h.position.x, slotsX));
+        Assert.All(Main.treeBox.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf), t => Assert.InRange(t.position.y, -2f, 2f));
         StartRun();
         Main.isTimeless = Main.isDebugShield = true;
 
