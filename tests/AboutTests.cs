@@ -42,10 +42,7 @@ public class AboutTests : GameTest
         PlayerPrefs.SetInt("LEVEL", 2);
         PlayerPrefs.SetInt("TOTAL_DISTANCE", 990);
         if (reviewed) PlayerPrefs.SetInt("IS_REVIEWED_USER", 1);
-        Launch();
-        StartRun();
-        FlyTo(20);
-        Move.FinishGame();
+        FinishRunAt(20);
         Do("wait 22");
         Assert.Equal(3, PlayerPrefs.GetInt("LEVEL"));
         Assert.Equal(!reviewed, Shown("reviewPanel"));

@@ -53,10 +53,7 @@ public class AdTests : GameTest
     public void AFinishedPointVideoRunsTheRewardThroughTheMeterToALevelUp()
     {
         PlayerPrefs.SetInt("TOTAL_DISTANCE", 440);
-        Launch();
-        StartRun();
-        FlyTo(20);
-        Move.FinishGame();
+        FinishRunAt(20);
         Do("wait 6", "press resultVideoBtn");
         Assert.Equal("+50M", Text("resultVideoRewardText"));
 

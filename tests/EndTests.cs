@@ -98,10 +98,7 @@ public class EndTests : GameTest
     public void ALevelUpCarriesTheOverflowIntoTheNextLevels()
     {
         PlayerPrefs.SetInt("TOTAL_DISTANCE", 450);
-        Launch();
-        StartRun();
-        FlyTo(1100);
-        Move.FinishGame();
+        FinishRunAt(1100);
         Do("wait 12");
         Assert.Equal(2, PlayerPrefs.GetInt("LEVEL"));
         Assert.Equal("<color=#FFDE6A>UNLOCK! </color>Morning", Text("notificationText_EN"));
@@ -119,10 +116,7 @@ public class EndTests : GameTest
     {
         PlayerPrefs.SetInt("LEVEL", 9);
         PlayerPrefs.SetInt("TOTAL_DISTANCE", 5990);
-        Launch();
-        StartRun();
-        FlyTo(20);
-        Move.FinishGame();
+        FinishRunAt(20);
         Do("wait 20");
 
         Assert.Equal(10, PlayerPrefs.GetInt("LEVEL"));
@@ -134,10 +128,7 @@ public class EndTests : GameTest
     public void AboveNinetyPercentTheVideoOffersATenthOfTheLevel()
     {
         PlayerPrefs.SetInt("TOTAL_DISTANCE", 400);
-        Launch();
-        StartRun();
-        FlyTo(60);
-        Move.FinishGame();
+        FinishRunAt(60);
         Do("wait 6");
         Assert.True(Shown("resultVideoBtn"));
         Assert.Equal("+50M", Text("resultVideoRewardText"));
@@ -171,10 +162,7 @@ public class EndTests : GameTest
     public void ShareSendsTheSentenceAndTheLinks()
     {
         PlayerPrefs.SetString("LANGUAGE", "JP");
-        Launch();
-        StartRun();
-        FlyTo(229);
-        Move.FinishGame();
+        FinishRunAt(229);
         Main.storeLinkText = "store";
         Main.vineLinkText = "vine";
         Do("wait 6", "press resultShareBtn");

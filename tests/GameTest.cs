@@ -55,6 +55,15 @@ public abstract class GameTest : IDisposable
         Do("wait 1.2");
     }
 
+    /// <summary>A later launch, a run that flies this far and ends: the result.</summary>
+    protected void FinishRunAt(float z)
+    {
+        Launch();
+        StartRun();
+        FlyTo(z);
+        Move.FinishGame();
+    }
+
     /// <summary>The run so far has flown this far.</summary>
     protected static void FlyTo(float z)
     {
