@@ -17,6 +17,7 @@ public class iTween : MonoBehaviour
     public enum LoopType { none, loop, pingPong }
 
     internal string type;
+    string method;
     Hashtable args;
     bool unscaled, local, forward = true, begun;
     float time, delay, elapsed;
@@ -52,7 +53,7 @@ public class iTween : MonoBehaviour
         var t = target.AddComponent<iTween>();
         t.type = type;
         t.args = args;
-        t.args["method"] = method;
+        t.method = method;
         t.unscaled = unscaled;
         t.local = Bool(args, "islocal");
         t.time = Number(args, "time", 1f);
@@ -91,7 +92,7 @@ public class iTween : MonoBehaviour
         if (type == "value") return new Vector3(Number(args, "to", 1f), 0, 0);
         if (args["position"] is Vector3 p && type == "move") return p;
         if (args["scale"] is Vector3 s && type == "scale") return s;
-        bool by = (string)args["method"] == "by";
+        bool by = method == "by";
         float Axis(string key, float v) => args[key] == null ? v : (by ? v : 0) + Number(args, key, 0);
         return new Vector3(Axis("x", start.x), Axis("y", start.y), Axis("z", start.z));
     }
@@ -134,7 +135,7 @@ public class iTween : MonoBehaviour
         elapsed += dt;
         float k = time <= 0 ? 1 : Mathf.Clamp01(elapsed / time);
         float e = Ease(ease, forward ? k : 1 - k);
-        if ((string)args["method"] == "by")
+        if (method == "by")
         {
             // moves by the change since the last frame, so a position set meanwhile stays
             Vector3 offset = (to - from) * e;
