@@ -269,8 +269,9 @@ public static class Scene
         GameObject revive = Btn("chanceReviveBtn", chance, () => move.Revive());
         Ui("chanceVideoImage", revive, typeof(Image));
         Ui("chanceContinueImage", revive, typeof(Image));
-        Label("chanceSubText_EN", revive, "Watch a video to fly on");
-        Label("chanceSubText_JP", revive, "動画を見て復活");
+        LocalizeObj chanceSub = Localized(Ui("chanceSub", revive), "", "");
+        Label("chanceSubText_EN", chanceSub.EN_Obj, "Watch a video to fly on");
+        Label("chanceSubText_JP", chanceSub.JP_Obj, "動画を見て復活");
         Btn("chanceSkipBtn", chance, () => move.SkipTimer(), "SKIP");
         Btn("chanceNextBtn", chance, () => move.FinishGame(), "NEXT").AddComponent<CanvasGroup>();
 

@@ -32,6 +32,7 @@ public class Pool
 		{
 			if( !instances[i].activeSelf )
 			{
+				instances[i].name = prefab.name;
 				instances[i].SetActive(true);
 				return instances[i];
 			}

@@ -160,6 +160,25 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void AHouseAnOwlClaimedCanBeClaimedAgainWhenItsPoolHandsItOut()
+    {
+        PlayerPrefs.SetInt("LEVEL", 4);
+        Launch();
+        GameObject house = Main.houseBox.transform.Cast<Transform>().First(h => h.name == "House04").gameObject;
+        void Claim()
+        {
+            Assert.Equal("House04", house.name);
+            for (int i = 0; i < 100 && house.name == "House04"; i++) Main.CreateAlly(1, house.transform.position.z);
+            Assert.Equal("House04_OWL", house.name);
+        }
+        Claim();
+
+        house.SetActive(false);
+        Assert.Same(house, Pool.GetObjectPool(Main.housePrefab[3]).GetInstance());
+        Claim();
+    }
+
+    [Fact]
     public void APickupGivesItsPointsEnergyAndSpeedAndGoes()
     {
         Launch();
