@@ -17,6 +17,7 @@ public class iTween : MonoBehaviour
     public enum LoopType { none, loop, pingPong }
 
     internal string type;
+    internal bool finished;
     string method;
     Hashtable args;
     bool unscaled, local, forward = true, begun;
@@ -152,6 +153,7 @@ public class iTween : MonoBehaviour
             case LoopType.loop: elapsed = 0; break;
             case LoopType.pingPong: elapsed = 0; forward = !forward; break;
             default:
+                finished = true;
                 enabled = false;
                 Destroy(this);
                 if (args["oncomplete"] is string m) ((GameObject)args["oncompletetarget"] ?? gameObject).SendMessage(m);
@@ -187,8 +189,10 @@ public class iTweenExtention : MonoBehaviour
         current = GetComponents<iTween>().LastOrDefault();
     }
 
+    // a finished tween leads to the next; a stopped one ends the chain
     void Update()
     {
-        if (current == null || !current.enabled) Next();
+        if (current.finished) Next();
+        else if (current == null) Destroy(this);
     }
 }

@@ -119,6 +119,16 @@ public class StageSelectTests : GameTest
     }
 
     [Fact]
+    public void BackStopsTheLocksShake()
+    {
+        PlayerPrefs.SetInt("LEVEL", 2);
+        Launch();
+        Do("press title", "wait 1", "press nextBtnLockImage", "wait 0.1", "press backBtn", "wait 1", "press nextBtn", "wait 0.5");
+
+        Assert.Equal(Vector3.zero, Move.nextBtnLockImage.transform.eulerAngles);
+    }
+
+    [Fact]
     public void BackStopsAtTheFirstStageAndNextAtTheLast()
     {
         PlayerPrefs.SetInt("LEVEL", 10);
