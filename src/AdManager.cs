@@ -193,7 +193,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
             if (random <= splitArray[0])
             {
                 //UnityAds
-                if (Advertisement.IsReady())
+                if (Advertisement.IsReady("rewardedVideo"))
                 {
                     ShowUnityAdsReward();
                 }

@@ -225,7 +225,7 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 			MoveCamera.Instance.letterBox.SetActive(true);
 			MoveCamera.Instance.title.SetActive(false);
 			MoveCamera.Instance.stageSelect.SetActive(true);
-			startStageNo = DontDestroyManager.Instance.lastStageNo;
+			startStageNo = Mathf.Clamp( DontDestroyManager.Instance.lastStageNo, 1, ColorManager.Instance.worldColorList.Length - 1 );
 			DontDestroyManager.Instance.isRetry = false;
 			DontDestroyManager.Instance.lastStageNo = 0;
 		}

@@ -613,10 +613,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 				if (!SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
 					SingletonMonoBehaviour<MainScript>.Instance.NotificationText (interval + "M", SingletonMonoBehaviour<SoundManager>.Instance.SE_countDown [1], 3f);
 
-					// The stage change only happens when the distance is exactly a multiple of
-					// 1000 on the frame the milestone triggers. The int truncation of z makes that
-					// frame-dependent, so it can be skipped.
-					if (totalDistance > 500 && totalDistance % 1000 == 0) {
+					// Every 1000 M milestone changes the stage.
+					if (interval > 500 && interval % 1000 == 0) {
 						SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE (SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell, true);
 
 						// With no start stage there is nothing to randomise among. Returning here
