@@ -143,15 +143,15 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
             switch (rewardType)
             {
                 case RewardType.Point:
-                    SingletonMonoBehaviour<MoveCamera>.Instance.AddRewardPoint();
+                    MoveCamera.Instance.AddRewardPoint();
                     break;
                 case RewardType.Revive:
 
                     // Revive stops the pending chance coroutine before ending the game, so it
                     // cannot fire afterwards.
-                    StopCoroutine(SingletonMonoBehaviour<MoveCamera>.Instance.chanceNextBtnCoroutine);
-                    SingletonMonoBehaviour<MoveCamera>.Instance.chanceNextBtnCoroutine = null;
-                    SingletonMonoBehaviour<MoveCamera>.Instance.FinishGame();
+                    StopCoroutine(MoveCamera.Instance.chanceNextBtnCoroutine);
+                    MoveCamera.Instance.chanceNextBtnCoroutine = null;
+                    MoveCamera.Instance.FinishGame();
                     break;
             }
         }
@@ -226,12 +226,12 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     {
         // This runs from both the Unity Ads callback and the AppLovin hidden event. Point grants
         // points and increments POINT_VIDEO_COUNT; Revive only increments REVIVE_VIDEO_COUNT here.
-        SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SingletonMonoBehaviour<SoundManager>.Instance.SE_LevelUp);
+        SoundManager.Instance.PlaySE(SoundManager.Instance.SE_LevelUp);
 
         switch (rewardType)
         {
             case RewardType.Point:
-                SingletonMonoBehaviour<MoveCamera>.Instance.AddRewardPoint();
+                MoveCamera.Instance.AddRewardPoint();
 
                 //回数を記録
                 int b = PlayerPrefs.GetInt(DataManager.POINT_VIDEO_COUNT);
@@ -249,7 +249,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
 
     public void FailedRewardVideo()
     {
-        SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SingletonMonoBehaviour<SoundManager>.Instance.SE_FailedVideo);
+        SoundManager.Instance.PlaySE(SoundManager.Instance.SE_FailedVideo);
 
         switch (rewardType)
         {

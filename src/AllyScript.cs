@@ -41,7 +41,7 @@ public class AllyScript : MonoBehaviour
     {
         if (animalType == AnimalType.BIRD)
         {
-            float dist = Vector3.Distance(transform.position, SingletonMonoBehaviour<MainScript>.Instance.player.transform.position);
+            float dist = Vector3.Distance(transform.position, MainScript.Instance.player.transform.position);
             // Moves only within 100 units of the player; speed ramps by 1/3 per second up to about
             // 3.
             if (dist < 100)
@@ -51,14 +51,14 @@ public class AllyScript : MonoBehaviour
                     speed += Time.deltaTime / 3;
                 }
                 // In the tutorial the bird holds at a height of 20 instead of tracking the player.
-                if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode)
+                if (MainScript.Instance.isTutorialMode)
                 {
                     targetPos = transform.position;
                     targetPos.y = 20;
                 }
                 else
                 {
-                    targetPos = SingletonMonoBehaviour<MainScript>.Instance.player.transform.position;
+                    targetPos = MainScript.Instance.player.transform.position;
                     targetPos.x = transform.position.x;
                     targetPos.z = transform.position.z;
                     // Tracks only the player's height, clamped to this bird's band, and keeps its

@@ -11,7 +11,7 @@ public class AutoActiveFalse : MonoBehaviour
         {
             // Hides the object once its z is below the camera's travelled distance plus distance;
             // a negative distance hides it later.
-            if (this.transform.position.z < SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance + distance)
+            if (this.transform.position.z < MoveCamera.Instance.totalDistance + distance)
             {
                 this.gameObject.SetActive(false);
             }

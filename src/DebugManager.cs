@@ -113,7 +113,7 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager> {
         cameraColorImage.color = Camera.main.GetComponent<Camera>().backgroundColor;
         ambientColorImage.color = RenderSettings.ambientSkyColor;
         fogColorImage.color = RenderSettings.fogColor;
-        lightColorImage.color = SingletonMonoBehaviour<MainScript>.Instance.playerLight.GetComponent<Light>().color;
+        lightColorImage.color = MainScript.Instance.playerLight.GetComponent<Light>().color;
 
         // The deviceInfoText array needs at least 17 entries.
         deviceInfoText[ 0].text = SystemInfo.deviceModel + "/" + SystemInfo.deviceName + "/" + SystemInfo.deviceType;
@@ -191,7 +191,7 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager> {
                 col = Camera.main.GetComponent<FxPro>().BloomParams.BloomTint;
                 break;
             case "playerLight":
-                col = SingletonMonoBehaviour<MainScript>.Instance.playerLight.GetComponent<Light>().color;
+                col = MainScript.Instance.playerLight.GetComponent<Light>().color;
                 break;
         }
 
@@ -233,7 +233,7 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager> {
                 bloomColorImage.color = color;
                 break;
             case "playerLight":
-                SingletonMonoBehaviour<MainScript>.Instance.playerLight.GetComponent<Light>().color = color;
+                MainScript.Instance.playerLight.GetComponent<Light>().color = color;
                 lightColorImage.color = color;
                 break;
         }
@@ -262,7 +262,7 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager> {
     public void SliderValueChangeLightPower(Slider _slider)
     {
 
-        SingletonMonoBehaviour<MainScript>.Instance.playerLight.GetComponent<Light>().intensity = _slider.value;
+        MainScript.Instance.playerLight.GetComponent<Light>().intensity = _slider.value;
         // The label rounds up to 2 decimal places; for example, 1.234 is shown as 1.24.
         lightPowerSliderText.text = Mathf.CeilToInt(_slider.value * 100) / 100f + "";
 
@@ -332,7 +332,7 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager> {
     {
 
         // The slider value is truncated to an integer; for example, 12.9 becomes 12.
-        SingletonMonoBehaviour<MainScript>.Instance.snowParticle.GetComponent<PAParticleField>().particleCount = (int)_slider.value;
+        MainScript.Instance.snowParticle.GetComponent<PAParticleField>().particleCount = (int)_slider.value;
         snowValueText.text = (int)_slider.value + "";
 
 
@@ -340,21 +340,21 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager> {
     public void SliderChangeMaxSpeed(Slider _slider)
     {
 
-        SingletonMonoBehaviour<MoveCamera>.Instance.maxSpeed = (int)_slider.value;
+        MoveCamera.Instance.maxSpeed = (int)_slider.value;
         maxSpeedText.text = (int)_slider.value + "km";
 
     }
     public void SliderChangeMinSpeed(Slider _slider)
     {
 
-        SingletonMonoBehaviour<MoveCamera>.Instance.minSpeed = (int)_slider.value;
+        MoveCamera.Instance.minSpeed = (int)_slider.value;
         minSpeedText.text = (int)_slider.value + "km";
 
     }
     public void SliderChangeMaxEnergy(Slider _slider)
     {
 
-        SingletonMonoBehaviour<MoveCamera>.Instance.maxEnergy = (int)_slider.value;
+        MoveCamera.Instance.maxEnergy = (int)_slider.value;
         maxEnergyText.text = (int)_slider.value + "";
 
 
@@ -397,13 +397,13 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager> {
 
         // The level is changed by one and saved at once. There is no check on a lower or upper
         // limit.
-        SingletonMonoBehaviour<MoveCamera>.Instance.playerLevel += ( _add ? 1:-1 );
+        MoveCamera.Instance.playerLevel += ( _add ? 1:-1 );
 
 
-        PlayerPrefs.SetInt(DataManager.LEVEL, SingletonMonoBehaviour<MoveCamera>.Instance.playerLevel);
+        PlayerPrefs.SetInt(DataManager.LEVEL, MoveCamera.Instance.playerLevel);
 
         //ベルの音を鳴らす
-        SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell);
+        SoundManager.Instance.PlaySE(SoundManager.Instance.SE_Bell);
 
     }
 

@@ -26,9 +26,9 @@ public class EnemyScript : MonoBehaviour
         noise.x = Random.Range(0f,100f);
         noise.y = Random.Range(0f,100f);
 
-        maxSpeed = SingletonMonoBehaviour<LevelManager>.Instance.EnemyMaxSpeed();
-        amplitude = SingletonMonoBehaviour<LevelManager>.Instance.EnemyAmplitude();
-        acceleration = SingletonMonoBehaviour<LevelManager>.Instance.EnemyAcceleration();
+        maxSpeed = LevelManager.Instance.EnemyMaxSpeed();
+        amplitude = LevelManager.Instance.EnemyAmplitude();
+        acceleration = LevelManager.Instance.EnemyAcceleration();
 
         // One in four enemies keeps its own x and chases only vertically.
         if (Random.Range(0,4) == 0)
@@ -48,8 +48,8 @@ public class EnemyScript : MonoBehaviour
         switch (isAttack)
         {
             case 0:
-                if (SingletonMonoBehaviour<MoveCamera>.Instance.state != MoveCamera.GameState.Play) { return; }
-                float dist = Vector3.Distance(transform.position, SingletonMonoBehaviour<MainScript>.Instance.player.transform.position);
+                if (MoveCamera.Instance.state != MoveCamera.GameState.Play) { return; }
+                float dist = Vector3.Distance(transform.position, MainScript.Instance.player.transform.position);
                 // Triggers only between 50 and 150 units away, neither too close nor too far.
                 if (50 < dist && dist < 150)
                 {
@@ -65,7 +65,7 @@ public class EnemyScript : MonoBehaviour
                 {
                     speed += Time.deltaTime * acceleration;
                 }
-                targetPos = SingletonMonoBehaviour<MainScript>.Instance.player.transform.position;
+                targetPos = MainScript.Instance.player.transform.position;
                 // The chase keeps its own z; it follows the player only in x and y.
                 targetPos.z = transform.position.z;
                 if (isStraight)
@@ -73,10 +73,10 @@ public class EnemyScript : MonoBehaviour
                     targetPos.x = transform.position.x;
                 }
                 //ブースト状態じゃない＆タッチしていない時に敵が反応が悪い方が有利になるようにしている。密着するよりは、やや後ろに回る
-                if (!SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode &&
-                    !SingletonMonoBehaviour<MoveCamera>.Instance.isTouching &&
-                    SingletonMonoBehaviour<MainScript>.Instance.player.activeSelf &&
-                    SingletonMonoBehaviour<MoveCamera>.Instance.state == MoveCamera.GameState.Play)
+                if (!MainScript.Instance.isTutorialMode &&
+                    !MoveCamera.Instance.isTouching &&
+                    MainScript.Instance.player.activeSelf &&
+                    MoveCamera.Instance.state == MoveCamera.GameState.Play)
                 {
                     targetPos.z = transform.position.z-2;
                 }
@@ -85,7 +85,7 @@ public class EnemyScript : MonoBehaviour
                 targetPos.x += (Mathf.PerlinNoise(noise.x,Time.time / 2)-0.5f) * amplitude;
                 targetPos.y += (Mathf.PerlinNoise(noise.y, Time.time / 2) - 0.5f) * amplitude;
                 transform.position = Vector3.Lerp(transform.position, targetPos, Time.deltaTime * speed);
-                transform.LookAt(SingletonMonoBehaviour<MainScript>.Instance.player.transform);
+                transform.LookAt(MainScript.Instance.player.transform);
                 break;
         }
     }

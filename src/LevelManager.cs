@@ -37,7 +37,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 		if (_currentDist % 1000.0f < 100.0f && _currentDist >= 1000.0f) {
 			interval = 10.0f;
 		}
-		if(SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode){
+		if(MainScript.Instance.isTrainingMode){
 			interval = 30.0f;
 		}
 		return interval;
@@ -64,7 +64,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 		float maxHeight = 20.0f;
 
 		if(_distPos < 2500.0f){
-			maxHeight = Random.Range (_minPosY, SingletonMonoBehaviour<MoveCamera>.Instance.clampHeight);
+			maxHeight = Random.Range (_minPosY, MoveCamera.Instance.clampHeight);
 		}else if(_distPos < 4500.0f){
 			maxHeight = Random.Range (_minPosY, 15.0f);
 		}else if(_distPos < 6500.0f){
@@ -79,7 +79,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 	public int AllyAnimalValue (float _distPos) {
 		int allyAnimalValue = 0;
 		
-		if(SingletonMonoBehaviour<MoveCamera>.Instance.playerLevel >= 2){
+		if(MoveCamera.Instance.playerLevel >= 2){
 			if(_distPos < 4000.0f){
 				// One chance in three below 4000, one in two beyond; the int Range excludes 3 and
 				// 2.
@@ -112,10 +112,10 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 
 	public int EnemyValue () {
 		// No enemies on the first two ground values.
-		if(SingletonMonoBehaviour<MainScript>.Instance.groundValue <= 1){ return 0; }
+		if(MainScript.Instance.groundValue <= 1){ return 0; }
 		
 		int enemyValue = 0;
-		int distance = SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance;
+		int distance = MoveCamera.Instance.totalDistance;
 		// Integer division, so the enemy ceiling grows by one every 700 units: at 2100, diffValue
 		// is 3 and randomMin is 1.
 		int diffValue = distance/700;		// 700で増加
@@ -125,14 +125,14 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 		enemyValue = Random.Range (randomMin, diffValue+1);
 		enemyValue = Mathf.Clamp (enemyValue, 0, 12);
 		
-		int groundCount = SingletonMonoBehaviour<MainScript>.Instance.groundValue;
+		int groundCount = MainScript.Instance.groundValue;
 		// On ground counts 15, 25, 35 and so on the count is set past the clamp to diffValue+5,
 		// e.g. 10 at distance 3500.
 		if(groundCount % 5 == 0 && groundCount % 10 != 0 && groundCount > 10){
 			enemyValue = diffValue+5;
 		}
 		
-		if(SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode){
+		if(MainScript.Instance.isTrainingMode){
 			enemyValue = 2;
 		}
 
@@ -141,10 +141,10 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 
 	public float EnemyMaxSpeed () {
 		float maxSpeed = 5.0f;
-		if(SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance > 3000 && Random.Range (0, 2) == 0){
+		if(MoveCamera.Instance.totalDistance > 3000 && Random.Range (0, 2) == 0){
 			// Above distance 3000, half the time the speed is drawn up to distance/500 and kept
 			// within 5 to 15; otherwise it stays 5.
-			maxSpeed = Random.Range (5.0f, SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance / 500.0f);
+			maxSpeed = Random.Range (5.0f, MoveCamera.Instance.totalDistance / 500.0f);
 			maxSpeed = Mathf.Clamp (maxSpeed, 5.0f, 15.0f);
 		}
 		return maxSpeed;
@@ -152,7 +152,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 	
 	public float EnemyAmplitude () {
 		float amplitude = 0.0f;
-		if(!SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode && Random.Range (0, 2) == 0){
+		if(!MainScript.Instance.isTutorialMode && Random.Range (0, 2) == 0){
 			amplitude = Random.Range (0, 20.0f);
 		}
 		return amplitude;
@@ -160,7 +160,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 	
 	public float EnemyAcceleration () {
 		float accelerationMin = 1.0f;
-		if(SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance > 5000){
+		if(MoveCamera.Instance.totalDistance > 5000){
 			accelerationMin = Random.Range(1.0f, 2.0f);
 		}
 		return accelerationMin;
@@ -172,12 +172,12 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 
 	public int TreeValue () {
 		int treeValue = 0;
-		switch(SingletonMonoBehaviour<MainScript>.Instance.groundType){
+		switch(MainScript.Instance.groundType){
 			case MainScript.GroundType.Town:
-				treeValue = Mathf.Clamp (SingletonMonoBehaviour<MainScript>.Instance.groundValue, 0, 20);
+				treeValue = Mathf.Clamp (MainScript.Instance.groundValue, 0, 20);
 				break;
 			case MainScript.GroundType.Forest:
-				if(SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance < 2000){
+				if(MoveCamera.Instance.totalDistance < 2000){
 					treeValue = 30;
 				}else{
 					// Forest uses 30 to 79 trees after distance 2000.
@@ -192,7 +192,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 
 	public int MaxGroundCount () {
 		int maxCount = 0;
-		switch(SingletonMonoBehaviour<MainScript>.Instance.groundType){
+		switch(MainScript.Instance.groundType){
 			case MainScript.GroundType.Town:
 				maxCount = maxTownGroundCount;
 				break;
@@ -207,14 +207,14 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager> {
 	}
 
 	public void ChangeMaxGroundCount () {
-		switch(SingletonMonoBehaviour<MainScript>.Instance.groundType){
+		switch(MainScript.Instance.groundType){
 			case MainScript.GroundType.Town:
 				// Int Range excludes the max, so Town gets 10 to 19 segments and Forest 1 to 2 or
 				// 1 to 4.
 				maxTownGroundCount = Random.Range (10, 20);
 				break;
 			case MainScript.GroundType.Forest:
-				if(SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance < 2000){
+				if(MoveCamera.Instance.totalDistance < 2000){
 					maxForestGroundCount = Random.Range (1, 3);
 				}else{
 					maxForestGroundCount = Random.Range (1, 5);

@@ -329,19 +329,19 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	/// </summary>
 	void Start ()
 	{
-		animator = SingletonMonoBehaviour<MainScript>.Instance.player.GetComponent<Animator> ();
+		animator = MainScript.Instance.player.GetComponent<Animator> ();
 
 		state = GameState.Ready;
 
-		maxEnergy = SingletonMonoBehaviour<LevelManager>.Instance.TimeList (PlayerPrefs.GetInt ("TIME_LEVEL"));
+		maxEnergy = LevelManager.Instance.TimeList (PlayerPrefs.GetInt ("TIME_LEVEL"));
 		energy = maxEnergy;
 
-		maxSpeed = SingletonMonoBehaviour<LevelManager>.Instance.SpeedList (PlayerPrefs.GetInt ("SPEED_LEVEL"));
+		maxSpeed = LevelManager.Instance.SpeedList (PlayerPrefs.GetInt ("SPEED_LEVEL"));
 
 		// スピードとエネルギーのパフォーマンス初期化
 		SetEnergyColor (1f);
 
-		SingletonMonoBehaviour<MainScript>.Instance.playerMat.SetColor ("_EmissionColor", Color.white);
+		MainScript.Instance.playerMat.SetColor ("_EmissionColor", Color.white);
 
 		// 端末の解像度取得
 		displayResolution = new Vector2 (Screen.width, Screen.height);
@@ -364,7 +364,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		aboutAppPanel.SetActive (false);
 		interval = 500;
 
-		if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
+		if (MainScript.Instance.isTutorialMode) {
 			timeText.gameObject.SetActive (false);
 		}
 	}
@@ -374,7 +374,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	///</summary>
 	void Update ()
 	{
-		if (SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+		if (MainScript.Instance.isTrainingMode) {
 			totalDistance = (int)transform.position.z;
 			trainingTimer += Time.deltaTime;
 
@@ -443,16 +443,16 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		// and UI bookkeeping continue.
 		switch (state) {
 		case GameState.Play:
-			if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
+			if (MainScript.Instance.isTutorialMode) {
 				Tutorial ();
 			}
 			Move ();
 			CheckRaycastHit ();
 			// The tutorial keeps the world straight and the timer frozen. Training mode curves the
 			// world but never drains energy.
-			if (!SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
+			if (!MainScript.Instance.isTutorialMode) {
 				PerlinCurve ();
-				if (!SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+				if (!MainScript.Instance.isTrainingMode) {
 					UpdateEnergy ();
 				}
 			}
@@ -519,7 +519,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			}
 
 			// 値を反映
-			SingletonMonoBehaviour<MainScript>.Instance.player.transform.position = Vector3.Lerp (SingletonMonoBehaviour<MainScript>.Instance.player.transform.position, playerMargin, Time.deltaTime * 5);
+			MainScript.Instance.player.transform.position = Vector3.Lerp (MainScript.Instance.player.transform.position, playerMargin, Time.deltaTime * 5);
 			transform.position = cameraPos;
 
 			Vector3 start = playerMargin;
@@ -610,16 +610,16 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	
 			// インターバル値より大きくなったら、メーター通知
 			if (totalDistance >= interval) {
-				if (!SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
-					SingletonMonoBehaviour<MainScript>.Instance.NotificationText (interval + "M", SingletonMonoBehaviour<SoundManager>.Instance.SE_countDown [1], 3f);
+				if (!MainScript.Instance.isTutorialMode) {
+					MainScript.Instance.NotificationText (interval + "M", SoundManager.Instance.SE_countDown [1], 3f);
 
 					// Every 1000 M milestone changes the stage.
 					if (interval > 500 && interval % 1000 == 0) {
-						SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE (SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell, true);
+						SoundManager.Instance.PlayStopSE (SoundManager.Instance.SE_Bell, true);
 
 						// With no start stage there is nothing to randomise among. Returning here
 						// leaves interval unchanged, so the milestone fires again next frame.
-						if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo == 0) {
+						if (MainScript.Instance.startStageNo == 0) {
 							return;
 						}
 
@@ -629,11 +629,11 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 						// the current stage. A single unlocked stage is the exit case, since
 						// redrawing could never differ.
 						do {
-							nextLevelRand = Random.Range (1, SingletonMonoBehaviour<MainScript>.Instance.startStageNo + 1);
-						} while(nextLevelRand == SingletonMonoBehaviour<MainScript>.Instance.currentStageNo && SingletonMonoBehaviour<MainScript>.Instance.startStageNo != 1);
+							nextLevelRand = Random.Range (1, MainScript.Instance.startStageNo + 1);
+						} while(nextLevelRand == MainScript.Instance.currentStageNo && MainScript.Instance.startStageNo != 1);
 
-						SingletonMonoBehaviour<MainScript>.Instance.currentStageNo = nextLevelRand;
-						SingletonMonoBehaviour<MainScript>.Instance.ChangeTime (SingletonMonoBehaviour<MainScript>.Instance.currentStageNo);
+						MainScript.Instance.currentStageNo = nextLevelRand;
+						MainScript.Instance.ChangeTime (MainScript.Instance.currentStageNo);
 					}
 				}
 				interval += 500;
@@ -643,7 +643,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			// run.
 			if (PlayerPrefs.HasKey ("BEST_DISTANCE") && totalDistance > PlayerPrefs.GetInt ("BEST_DISTANCE") && !isBestDistance) {
 				isBestDistance = true;
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText ("<color=#EEC775>BEST RECORD!</color>", SingletonMonoBehaviour<SoundManager>.Instance.SE_LevelUp, 5f);
+				MainScript.Instance.NotificationText ("<color=#EEC775>BEST RECORD!</color>", SoundManager.Instance.SE_LevelUp, 5f);
 			}
 		}
 	}
@@ -653,7 +653,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	/// </summary>
 	void UpdateEnergy ()
 	{
-		if (SingletonMonoBehaviour<MainScript>.Instance.isTimeless) {
+		if (MainScript.Instance.isTimeless) {
 			return;
 		}
 		
@@ -703,7 +703,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			}
 			col = Color.Lerp (emptyEnergyColor, Color.white, _rate * 2);
 		}
-		SingletonMonoBehaviour<MainScript>.Instance.playerMat.SetColor ("_EmissionColor", col);
+		MainScript.Instance.playerMat.SetColor ("_EmissionColor", col);
 		energyBar.color = col;
 	}
 // プレイヤーからのRaycast当たり判定
@@ -717,7 +717,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		RaycastHit hit;
 		// The line from the camera rig to the player hits anything not on the ground, player or
 		// ally layers, so allies do not count as a crash.
-		if (Physics.Linecast (transform.position, SingletonMonoBehaviour<MainScript>.Instance.player.transform.position, out hit, ~(groundLayer | playerLayer | allyLayer))) {
+		if (Physics.Linecast (transform.position, MainScript.Instance.player.transform.position, out hit, ~(groundLayer | playerLayer | allyLayer))) {
 			Debug.Log (hit.collider.gameObject.name + "にヒット（raycast）");
 			Crash ();
 		}
@@ -762,7 +762,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 /// </summary>
 	public void SelectControlMode (bool _isDrag)
 	{
-		SingletonMonoBehaviour<MainScript>.Instance.SetControl (_isDrag);
+		MainScript.Instance.SetControl (_isDrag);
 		StartGame ();
 		selectControlPanel.SetActive (false);
 	}
@@ -772,16 +772,16 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 /// </summary>
 	void Tutorial ()
 	{
-		switch (SingletonMonoBehaviour<MainScript>.Instance.tutorialNo) {
+		switch (MainScript.Instance.tutorialNo) {
 		// 初期化
 		case 0:
 			// Step 0 runs once: it spawns an ally 300 ahead as the target and plays the drag or
 			// tilt hint, depending on the saved CONTROL setting.
-			SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 1;
+			MainScript.Instance.tutorialNo = 1;
 			StartCoroutine (SystemManager.FadeCanvasGrounp (tutorialPhone.GetComponent<CanvasGroup> (), 0, 1, true));
-			Pool tutorialPool = Pool.GetObjectPool (SingletonMonoBehaviour<MainScript>.Instance.allyBirdPrefab);
+			Pool tutorialPool = Pool.GetObjectPool (MainScript.Instance.allyBirdPrefab);
 			GameObject tutorialGo = tutorialPool.GetInstance ();
-			tutorialGo.transform.SetParent (SingletonMonoBehaviour<MainScript>.Instance.animalBox.transform);
+			tutorialGo.transform.SetParent (MainScript.Instance.animalBox.transform);
 			tutorialGo.transform.position = new Vector3 (0, 10, transform.position.z + 300);
 			tutorialTarget = tutorialGo;
 			if (PlayerPrefsEx.GetBool ("CONTROL")) {
@@ -792,7 +792,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 					"loopType", iTween.LoopType.pingPong, 
 					"Time", 1.5, 
 					"islocal", true));
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText (SingletonMonoBehaviour<SystemManager>.Instance.StringLocalizeText ("Drag to move", "ドラッグで移動"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
+				MainScript.Instance.NotificationText (SystemManager.Instance.StringLocalizeText ("Drag to move", "ドラッグで移動"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
 			} else {
 				tutorialPhone.transform.localEulerAngles = new Vector3 (0, 0, -10);
 				tutorialBird.SetActive (true);
@@ -808,7 +808,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 					"loopType", iTween.LoopType.pingPong, 
 					"Time", 1.5, 
 					"islocal", true));
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText (SingletonMonoBehaviour<SystemManager>.Instance.StringLocalizeText ("tilt to move", "傾けて移動"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
+				MainScript.Instance.NotificationText (SystemManager.Instance.StringLocalizeText ("tilt to move", "傾けて移動"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
 			}
 			break;
 
@@ -819,7 +819,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			// below through that check.
 			isLowSpec = true;
 			if (transform.position.z > 100) {
-				SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 2;
+				MainScript.Instance.tutorialNo = 2;
 				StartCoroutine (SystemManager.FadeCanvasGrounp (tutorialPhone.GetComponent<CanvasGroup> (), 0, 1, false));
 			}
 			break;
@@ -832,10 +832,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			SetEnergyColor (1f - rate1);
 
 			if (transform.position.z > 200) {
-				SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 3;
+				MainScript.Instance.tutorialNo = 3;
 				blackOutCanvasGroup.gameObject.SetActive (true);
 				StartCoroutine (SystemManager.FadeCanvasGrounp (tutorialTargetCircle.GetComponent<CanvasGroup> (), 0, 1, true));
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText (SingletonMonoBehaviour<SystemManager>.Instance.StringLocalizeText ("<color=#FFDE6A>Hit</color> the shiny animals", "体力を回復"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
+				MainScript.Instance.NotificationText (SystemManager.Instance.StringLocalizeText ("<color=#FFDE6A>Hit</color> the shiny animals", "体力を回復"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
 			}
 			break;
 
@@ -846,7 +846,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 			// 押すターゲットを特定
 			Vector3 targetPos2 = Camera.main.WorldToScreenPoint (tutorialTarget.transform.position);
-			targetPos2 = SingletonMonoBehaviour<MainScript>.Instance.UICamera.ScreenToWorldPoint (targetPos2);
+			targetPos2 = MainScript.Instance.UICamera.ScreenToWorldPoint (targetPos2);
 			targetPos2.z = 10;
 			tutorialTargetCircle.transform.position = targetPos2;
 
@@ -857,7 +857,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			} else if (transform.position.z > 300) {
 				transform.position = new Vector3 (0, 20, 230);
 				blackOutCanvasGroup.gameObject.SetActive (true);
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText (SingletonMonoBehaviour<SystemManager>.Instance.StringLocalizeText ("<color=#FFDE6A>Hit</color> the shiny animals", "体力を回復"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
+				MainScript.Instance.NotificationText (SystemManager.Instance.StringLocalizeText ("<color=#FFDE6A>Hit</color> the shiny animals", "体力を回復"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
 				tutorialTargetCircle.SetActive (true);
 			}
 			
@@ -866,12 +866,12 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		// 取得後体力回復
 		case 4:
 			SetEnergyColor (1);
-			SingletonMonoBehaviour<MainScript>.Instance.NotificationText ("Good!");
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_get [0]);
-			SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 5;
-			Pool tutorialPool2 = Pool.GetObjectPool (SingletonMonoBehaviour<MainScript>.Instance.enemyBirdPrefab);
+			MainScript.Instance.NotificationText ("Good!");
+			SoundManager.Instance.PlaySE (SoundManager.Instance.SE_get [0]);
+			MainScript.Instance.tutorialNo = 5;
+			Pool tutorialPool2 = Pool.GetObjectPool (MainScript.Instance.enemyBirdPrefab);
 			GameObject tutorialGo2 = tutorialPool2.GetInstance ();
-			tutorialGo2.transform.SetParent (SingletonMonoBehaviour<MainScript>.Instance.animalBox.transform);
+			tutorialGo2.transform.SetParent (MainScript.Instance.animalBox.transform);
 			tutorialGo2.transform.position = new Vector3 (0, 10, transform.position.z + 200);
 			tutorialTarget = tutorialGo2;
 			break;
@@ -879,10 +879,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		// 進む
 		case 5:
 			if (transform.position.z > 400) {
-				SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 6;
+				MainScript.Instance.tutorialNo = 6;
 				tutorialTargetCircle.GetComponent<Image> ().color = Color.red;
 				StartCoroutine (SystemManager.FadeCanvasGrounp (tutorialTargetCircle.GetComponent<CanvasGroup> (), 0, 1, true));
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText (SingletonMonoBehaviour<SystemManager>.Instance.StringLocalizeText ("<color=#FF5656>Avoid</color> the shadow animals", "追突注意！"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
+				MainScript.Instance.NotificationText (SystemManager.Instance.StringLocalizeText ("<color=#FF5656>Avoid</color> the shadow animals", "追突注意！"), null, 5f, PlayerPrefs.GetString ("LANGUAGE") == "JP");
 			}
 			break;
 	
@@ -890,39 +890,39 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		case 6:
 			// 押すターゲットを特定
 			Vector3 targetPos = Camera.main.WorldToScreenPoint (tutorialTarget.transform.position);
-			targetPos = SingletonMonoBehaviour<MainScript>.Instance.UICamera.ScreenToWorldPoint (targetPos);
+			targetPos = MainScript.Instance.UICamera.ScreenToWorldPoint (targetPos);
 			targetPos.z = 10;
 			tutorialTargetCircle.transform.position = targetPos;
 
 			if (transform.position.z > 450 && tutorialTargetCircle.activeSelf) {
 				tutorialTargetCircle.SetActive (false);
 			} else if (transform.position.z > 500) {
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText ("Good!");
-				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_get [0]);
-				SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 7;
+				MainScript.Instance.NotificationText ("Good!");
+				SoundManager.Instance.PlaySE (SoundManager.Instance.SE_get [0]);
+				MainScript.Instance.tutorialNo = 7;
 			}
 			break;
 	
 		// 進む
 		case 7:
 			if (transform.position.z > 550) {
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText ("Ready...");
-				SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 8;
+				MainScript.Instance.NotificationText ("Ready...");
+				MainScript.Instance.tutorialNo = 8;
 			}
 			break;
 	
 		case 8:
 			if (transform.position.z > 600) {
-				SingletonMonoBehaviour<MainScript>.Instance.NotificationText ("Start!");
+				MainScript.Instance.NotificationText ("Start!");
 				timeText.gameObject.SetActive (true);
-				SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 9;
-				SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode = false; 
+				MainScript.Instance.tutorialNo = 9;
+				MainScript.Instance.isTutorialMode = false; 
 				tutorialPanel.SetActive (false);
 				PlayerPrefsEx.SetBool ("TUTORIAL_FINISH", true);
-				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell);
+				SoundManager.Instance.PlaySE (SoundManager.Instance.SE_Bell);
 				if (isLowSpec) {
 					PlayerPrefsEx.SetBool ("PERFORMANCE", true);
-					SingletonMonoBehaviour<MainScript>.Instance.ChangePerformance ();
+					MainScript.Instance.ChangePerformance ();
 				}
 			}
 			break;
@@ -948,9 +948,9 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		// 一番最後であれば押せないように
 		if (_next) {
 			// Next is blocked at MAXLEVEL and at stages beyond playerLevel, unless debug is on.
-			if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo >= MAXLEVEL && !SingletonMonoBehaviour<DebugManager>.Instance.isDebug) {
+			if (MainScript.Instance.startStageNo >= MAXLEVEL && !DebugManager.Instance.isDebug) {
 				return;
-			} else if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo >= playerLevel && !SingletonMonoBehaviour<DebugManager>.Instance.isDebug) {
+			} else if (MainScript.Instance.startStageNo >= playerLevel && !DebugManager.Instance.isDebug) {
 				lockAdCount++;
 				iTweenExtention.SerialPlay (
 					nextBtnLockImage, 
@@ -978,18 +978,18 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 				// Tapping a locked stage shows an interstitial once the tap count passes a random
 				// threshold drawn from 5 to 9.
 				if (lockAdCount > Random.Range (5, MAXLEVEL)) {
-					SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_lockAd);
+					SoundManager.Instance.PlaySE (SoundManager.Instance.SE_lockAd);
 					lockAdCount = 0;
-					SingletonMonoBehaviour<AdManager>.Instance.ShowInters ();
+					AdManager.Instance.ShowInters ();
 				} else {
-					SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_lock);
+					SoundManager.Instance.PlaySE (SoundManager.Instance.SE_lock);
 				}
 				return;
 			}
 		} else {
 			iTween.Stop (nextBtnLockImage, "rotate");
 			nextBtnLockImage.transform.eulerAngles = Vector3.zero;
-			if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo <= 1) {
+			if (MainScript.Instance.startStageNo <= 1) {
 				return;
 			}
 		}
@@ -1008,14 +1008,14 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		removeObject.transform.SetAsFirstSibling ();
 		Destroy (removeObject, 0.5f);
 		
-		SingletonMonoBehaviour<MainScript>.Instance.startStageNo += _next ? 1 : -1;
+		MainScript.Instance.startStageNo += _next ? 1 : -1;
 		// The stage is clamped to 1 up to the last index of worldColorList, since index 0 is never
 		// selectable.
-		SingletonMonoBehaviour<MainScript>.Instance.startStageNo = Mathf.Clamp (SingletonMonoBehaviour<MainScript>.Instance.startStageNo, 1, SingletonMonoBehaviour<ColorManager>.Instance.worldColorList.Length - 1);
+		MainScript.Instance.startStageNo = Mathf.Clamp (MainScript.Instance.startStageNo, 1, ColorManager.Instance.worldColorList.Length - 1);
 		// スタート時のみ、表示上の値と本体を合わせる必要がある
-		SingletonMonoBehaviour<MainScript>.Instance.currentStageNo = SingletonMonoBehaviour<MainScript>.Instance.startStageNo;
+		MainScript.Instance.currentStageNo = MainScript.Instance.startStageNo;
 		
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_stageSelect);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_stageSelect);
 		UpdateStageSelectText ();
 	}
 
@@ -1034,21 +1034,21 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		if (textFadeCoroutine != null) {
 			StopCoroutine (textFadeCoroutine);
 		}
-		GameObject go = Instantiate (SingletonMonoBehaviour<MainScript>.Instance.stageNameTextPrefab);
+		GameObject go = Instantiate (MainScript.Instance.stageNameTextPrefab);
 		stageSelect.GetComponent<SwipeSelectStage> ().textObj = go;
-		go.GetComponent<Text> ().text = SingletonMonoBehaviour<ColorManager>.Instance.worldColorList [SingletonMonoBehaviour<MainScript>.Instance.startStageNo].colorName;
+		go.GetComponent<Text> ().text = ColorManager.Instance.worldColorList [MainScript.Instance.startStageNo].colorName;
 		go.transform.SetParent (stageSelect.transform);
 		go.gameObject.SetActive (false);
 		go.transform.localScale = Vector3.one * 0.78f;
 		go.transform.localPosition = Vector3.zero;
 		textFadeCoroutine = SystemManager.FadeText (go.GetComponent<Text> (), 0.4f, 0.5f, true);
 		StartCoroutine (textFadeCoroutine);
-		SingletonMonoBehaviour<MainScript>.Instance.ChangeTime (SingletonMonoBehaviour<MainScript>.Instance.startStageNo);
+		MainScript.Instance.ChangeTime (MainScript.Instance.startStageNo);
 		backBtn.SetActive (true);
 
 		// 次のステージがロックされてたらロックイメージ、開放されていたらNEXTを表示する
-		if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo >= playerLevel) {
-			if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo == MAXLEVEL) {
+		if (MainScript.Instance.startStageNo >= playerLevel) {
+			if (MainScript.Instance.startStageNo == MAXLEVEL) {
 				nextBtnLockImage.SetActive (false);
 			} else {
 				nextBtnLockImage.SetActive (true);
@@ -1068,10 +1068,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		// and MAXLEVEL show none.
 		for (int i = 2; i < animalImage.Length; i++) {
 			if (animalImage [i].gameObject != null) {
-				if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo == 1 || SingletonMonoBehaviour<MainScript>.Instance.startStageNo == MAXLEVEL) {
+				if (MainScript.Instance.startStageNo == 1 || MainScript.Instance.startStageNo == MAXLEVEL) {
 					animalImage [i].SetActive (false);
 				} else {
-					if (i == SingletonMonoBehaviour<MainScript>.Instance.startStageNo) {
+					if (i == MainScript.Instance.startStageNo) {
 						animalFadeCoroutine = StartCoroutine (SystemManager.FadeImageColor (animalImage [i].GetComponent<Image> (), new Color (1f, 1f, 1f, 0f), Color.white, 0.4f, 0.5f, true));
 					} else {
 						animalImage [i].SetActive (false);
@@ -1080,10 +1080,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			}
 		}
 
-		Debug.Log ("startStageNo" + SingletonMonoBehaviour<MainScript>.Instance.startStageNo);
-		if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo <= 1) {
+		Debug.Log ("startStageNo" + MainScript.Instance.startStageNo);
+		if (MainScript.Instance.startStageNo <= 1) {
 			backBtn.SetActive (false);
-		} else if (SingletonMonoBehaviour<MainScript>.Instance.startStageNo >= SingletonMonoBehaviour<ColorManager>.Instance.worldColorList.Length - 1) {
+		} else if (MainScript.Instance.startStageNo >= ColorManager.Instance.worldColorList.Length - 1) {
 			nextBtnLockImage.SetActive (false);
 		}
 	}
@@ -1094,12 +1094,12 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	public void DisplayStageSelect ()
 	{
 		// タイトルboxを少し遅らせて画面外に消す
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_title);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_title);
 		title.SetActive (false);
 		stageSelect.GetComponent<Image> ().enabled = true;
 		letterBox.SetActive (true);
 		if (SystemInfo.supportsImageEffects) {
-			SingletonMonoBehaviour<SystemManager>.Instance.SetBlur (false);
+			SystemManager.Instance.SetBlur (false);
 		}
 		stageSelect.SetActive (true);
 	}
@@ -1112,22 +1112,22 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		// ポーズ中
 		if (_pause) {
 			subCamera.SetActive (false);
-			SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE (SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell,false);
-			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_pause);
+			SoundManager.Instance.PlayStopSE (SoundManager.Instance.SE_Bell,false);
+			SoundManager.Instance.PlaySE (SoundManager.Instance.SE_pause);
 			state = GameState.Pause;
-			SingletonMonoBehaviour<SoundManager>.Instance.audioWind.volume = 0f;
-			SingletonMonoBehaviour<SoundManager>.Instance.PauseBGM (true);
+			SoundManager.Instance.audioWind.volume = 0f;
+			SoundManager.Instance.PauseBGM (true);
 			if (SystemInfo.supportsImageEffects) {
-				SingletonMonoBehaviour<SystemManager>.Instance.SetBlur (true);
+				SystemManager.Instance.SetBlur (true);
 				pausePanel.GetComponent<Image> ().color =  	new Color (0.0f, 0.0f, 0.0f, 0.0f);
 			} else {
 				pausePanel.GetComponent<Image> ().color = new Color (0.0f, 0.0f, 0.0f, 100.0f / 255.0f);
 			}
 			playPanel.SetActive (false);
-			if (SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+			if (MainScript.Instance.isTrainingMode) {
 				trainingModePanel.SetActive (false);
 			}
-			if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
+			if (MainScript.Instance.isTutorialMode) {
 				tutorialPanel.SetActive (false);
 			}
 			pausePanel.GetComponent<Image> ().raycastTarget = true;
@@ -1140,7 +1140,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			countDownText.gameObject.SetActive (true);
 			countDownText.text = "PAUSE";
 
-			if (SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+			if (MainScript.Instance.isTrainingMode) {
 				distanceText_Pause.gameObject.SetActive (false);
 				bestDistanceText_Pause.gameObject.SetActive (true);
 				bestDistanceText_Pause.text = "TRAINING MODE";
@@ -1161,7 +1161,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		} else {
 		// ポーズ解除すると WAITポーズ → GO! → プレイ
 
-			SingletonMonoBehaviour<SystemManager>.Instance.SetBlur (false);
+			SystemManager.Instance.SetBlur (false);
 
 			subCamera.SetActive (true);
 			StartCoroutine (Resume ());
@@ -1181,25 +1181,25 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		homeBtn_Pause.SetActive (false);
 		countDownText.gameObject.SetActive (true);
 		countDownText.text = "3";
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_countDown [0]);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_countDown [0]);
 		yield return new WaitForSecondsRealtime (0.5f);
 		countDownText.text = "2";
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_countDown [0]);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_countDown [0]);
 		yield return new WaitForSecondsRealtime (0.5f);
 		countDownText.text = "1";
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_countDown [0]);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_countDown [0]);
 		yield return new WaitForSecondsRealtime (0.5f);
 		state = GameState.Play;
 		Time.timeScale = 1;
 		countDownText.text = "GO!";
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_countDown [1]);
-		StartCoroutine (SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM (SingletonMonoBehaviour<SoundManager>.Instance.BGM_main, 1)); 
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_countDown [1]);
+		StartCoroutine (SoundManager.Instance.FadeInBGM (SoundManager.Instance.BGM_main, 1)); 
 		
-		if (SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+		if (MainScript.Instance.isTrainingMode) {
 			trainingModePanel.SetActive (true);
 		} else {
 			playPanel.SetActive (true);
-			if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
+			if (MainScript.Instance.isTutorialMode) {
 				tutorialPanel.SetActive (true);
 			}
 		}
@@ -1217,23 +1217,23 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	public void StartGame ()
 	{ 
 		state = GameState.Play;
-		SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE (SingletonMonoBehaviour<SoundManager>.Instance.SE_Bell, true);
+		SoundManager.Instance.PlayStopSE (SoundManager.Instance.SE_Bell, true);
 		// プレイ中は別BGMに切り替わる
-		StartCoroutine (SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM (SingletonMonoBehaviour<SoundManager>.Instance.BGM_main, 5)); 
+		StartCoroutine (SoundManager.Instance.FadeInBGM (SoundManager.Instance.BGM_main, 5)); 
 
 		// エネルギー補充
 		energy = maxEnergy;
 		speed = topSpeed;
 
 		// 鳥をはばたかせる
-		SingletonMonoBehaviour<MainScript>.Instance.player.GetComponent<Animator> ().SetTrigger ("FlyAway");
+		MainScript.Instance.player.GetComponent<Animator> ().SetTrigger ("FlyAway");
 		
 		// タイトル削除
 		Destroy (letterBox, 1);
 		stageSelect.GetComponent<Image> ().enabled = false;
 		StartCoroutine (SystemManager.FadeCanvasGrounp (titlePanel.GetComponent<CanvasGroup> (), 0, 0.4f));
 
-		if (SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+		if (MainScript.Instance.isTrainingMode) {
 			StartCoroutine (SystemManager.FadeCanvasGrounp (trainingModePanel.GetComponent<CanvasGroup> (), 0, 0.4f, true));
 		} else {
 			StartCoroutine (SystemManager.FadeCanvasGrounp (playPanel.GetComponent<CanvasGroup> (), 0, 0.4f, true));
@@ -1253,7 +1253,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	{
 		// Crashes are ignored during the post-revive protect time and outside Play, so repeated
 		// hits in a frame are handled once.
-		if (isProtect || SingletonMonoBehaviour<MainScript>.Instance.isDebugShield) {
+		if (isProtect || MainScript.Instance.isDebugShield) {
 			return;
 		}
 
@@ -1261,15 +1261,15 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			return;
 		}
 
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_hit[UnityEngine.Random.Range(0,SingletonMonoBehaviour<SoundManager>.Instance.SE_hit.Length)]);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_hit[UnityEngine.Random.Range(0,SoundManager.Instance.SE_hit.Length)]);
 		// チュートリアル中はリプレイ
-		if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode || SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+		if (MainScript.Instance.isTutorialMode || MainScript.Instance.isTrainingMode) {
 			// ランナーを元に戻す
 			Vector3 playerPosBack = transform.position;
 			playerPosBack.y = 20;
-			if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode) {
+			if (MainScript.Instance.isTutorialMode) {
 				playerPosBack.z -= 50;
-			} else if (SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode) {
+			} else if (MainScript.Instance.isTrainingMode) {
 				playerPosBack.z -= 10;
 			}
 			transform.position = playerPosBack;
@@ -1280,7 +1280,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			playPanel.SetActive(false);
 			pausePanel.SetActive(false);
 
-			SingletonMonoBehaviour<SystemManager>.Instance.SetBlur(true);
+			SystemManager.Instance.SetBlur(true);
 
 			// プレイヤーを一度下げて死んだっぽくする
 			iTween.MoveBy(gameObject, iTween.Hash (
@@ -1290,7 +1290,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			
 			// 蘇生回数を記録し、１秒待ってから判定
 			if(chanceCount == 0){
-			SingletonMonoBehaviour<MainScript>.Instance.player.transform.FindChild("Body").GetComponent<SkinnedMeshRenderer> ().enabled = false;
+			MainScript.Instance.player.transform.FindChild("Body").GetComponent<SkinnedMeshRenderer> ().enabled = false;
 			Invoke ("DisplayChancePanel", 1);
 			} else {
 			Invoke ("FinishRewardVideo", 1);
@@ -1308,8 +1308,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	IEnumerator TimeOutBlackOut(){
 		// 音をフェードダウン
-		StartCoroutine(SingletonMonoBehaviour<SoundManager>.Instance.FadeBGM(SingletonMonoBehaviour<SoundManager>.Instance.audioWind, SingletonMonoBehaviour<SoundManager>.Instance.audioWind.volume, 0f));
-		StartCoroutine(SingletonMonoBehaviour<SoundManager>.Instance.FadeBGM(SingletonMonoBehaviour<SoundManager>.Instance.audioBGM, SingletonMonoBehaviour<SoundManager>.Instance.audioBGM.volume, 0.2f));
+		StartCoroutine(SoundManager.Instance.FadeBGM(SoundManager.Instance.audioWind, SoundManager.Instance.audioWind.volume, 0f));
+		StartCoroutine(SoundManager.Instance.FadeBGM(SoundManager.Instance.audioBGM, SoundManager.Instance.audioBGM.volume, 0.2f));
 
 		// ゆっくり見せて
 		Time.timeScale = 0.1f;
@@ -1319,7 +1319,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		while (timer >= 0) {
 			float rate = timer / 2f;
 			Color playerColor = Color.Lerp(Color.black,emptyEnergyColor,rate);
-			SingletonMonoBehaviour<MainScript>.Instance.playerMat.SetColor ("_EmissionColor", playerColor);
+			MainScript.Instance.playerMat.SetColor ("_EmissionColor", playerColor);
 			timer -= Time.unscaledDeltaTime;
 			yield return null;
 		}
@@ -1334,7 +1334,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	void DisplayChancePanel ()
 	{
 		// AdManager初期化に失敗してたら、ゲームを終了
-		if (SingletonMonoBehaviour<AdManager>.Instance.videoAdnetworkNo < 0 || PlayerPrefs.HasKey ("BEST_DISTANCE") == false) {
+		if (AdManager.Instance.videoAdnetworkNo < 0 || PlayerPrefs.HasKey ("BEST_DISTANCE") == false) {
 			FinishGame ();
 		} else {
 			// チョッピリ待ってから、リスタート確認システムを表示
@@ -1355,8 +1355,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			// タイマー開始
 			chanceTimerCoroutine = StartCoroutine (ChanceTimer ());
 
-			SingletonMonoBehaviour<SoundManager>.Instance.audioWind.volume = 0f;
-			SingletonMonoBehaviour<SoundManager>.Instance.audioBGM.volume = 0.2f;
+			SoundManager.Instance.audioWind.volume = 0f;
+			SoundManager.Instance.audioBGM.volume = 0.2f;
 			// The revive offer runs in slow motion; ChanceTimer counts real seconds for its 5 s
 			// limit.
 			Time.timeScale = 0.1f;
@@ -1391,15 +1391,15 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	public void FinishRewardVideo ()
 	{
-		SingletonMonoBehaviour<SoundManager>.Instance.audioBGM.volume = 0f;
-		SingletonMonoBehaviour<SoundManager>.Instance.audioWind.volume = 0f;
+		SoundManager.Instance.audioBGM.volume = 0f;
+		SoundManager.Instance.audioWind.volume = 0f;
 		chancePanel.SetActive (true);
 		chanceReviveBtn.SetActive (false);
 		chanceSkipBtn.SetActive (false);
 		chanceNextBtnCoroutine =  StartCoroutine (SystemManager.FadeCanvasGrounp (chanceNextBtn.GetComponent<CanvasGroup> (), 0.5f, 0.5f, true));
 			
 		// リプレイ広告表示
-		SingletonMonoBehaviour<AdManager>.Instance.ShowVideo ( AdManager.RewardType.Revive);
+		AdManager.Instance.ShowVideo ( AdManager.RewardType.Revive);
 	}
 
 	public void AddRewardPoint ()
@@ -1412,8 +1412,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		int totalMargin = PlayerPrefs.GetInt ("TOTAL_DISTANCE");
 		// The video reward is added on top of the saved total and animated from the old value. It
 		// uses addVideoPoint as set by UpdateScoreMeter.
-		int newTotalDistance = PlayerPrefs.GetInt ("TOTAL_DISTANCE") + SingletonMonoBehaviour<AdManager>.Instance.addVideoPoint;
-		int levelUpDistance = SingletonMonoBehaviour<LevelManager>.Instance.levelUpDistance[playerLevel];
+		int newTotalDistance = PlayerPrefs.GetInt ("TOTAL_DISTANCE") + AdManager.Instance.addVideoPoint;
+		int levelUpDistance = LevelManager.Instance.levelUpDistance[playerLevel];
 		PlayerPrefs.SetInt ("TOTAL_DISTANCE", newTotalDistance);
 		
 		StartCoroutine (UpdateScoreMeter (0.5f, totalMargin, newTotalDistance, levelUpDistance));
@@ -1423,7 +1423,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			StopCoroutine (chanceTimerCoroutine);
 			chanceTimerCoroutine = null;
 		}
-		SingletonMonoBehaviour<MainScript>.Instance.player.transform.FindChild("Body").GetComponent<SkinnedMeshRenderer> ().enabled = true;
+		MainScript.Instance.player.transform.FindChild("Body").GetComponent<SkinnedMeshRenderer> ().enabled = true;
 		speed = 8;
 		chanceCount = 1;
 		SetEnergyColor (1.0f);
@@ -1444,7 +1444,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		Pause (false);
 
 		// 統計送信
-		SingletonMonoBehaviour<AnalyticsManager>.Instance.SendAnalytics ("Revive", "totalDistance", "Lv." + playerLevel, totalDistance);
+		AnalyticsManager.Instance.SendAnalytics ("Revive", "totalDistance", "Lv." + playerLevel, totalDistance);
 	}
 
 	/// <summary>
@@ -1457,12 +1457,12 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		state = GameState.Finish;
 		Time.timeScale = 1f;
 
-		SingletonMonoBehaviour<AnalyticsManager>.Instance.SendAnalytics ("GameOver", chanceCount == 0 ? "totalDistance":"totalDistance(Revive)", "Lv." + playerLevel, totalDistance);
+		AnalyticsManager.Instance.SendAnalytics ("GameOver", chanceCount == 0 ? "totalDistance":"totalDistance(Revive)", "Lv." + playerLevel, totalDistance);
 
 		//每次获取编辑保存到临时值
         int totalMargin = PlayerPrefs.GetInt ("TOTAL_DISTANCE");	
         int newTotalDistance = PlayerPrefs.GetInt ("TOTAL_DISTANCE") + totalDistance;
-		int levelUpDistance = SingletonMonoBehaviour<LevelManager>.Instance.levelUpDistance[playerLevel];
+		int levelUpDistance = LevelManager.Instance.levelUpDistance[playerLevel];
 
 		// At max level the total distance is no longer stored.
 		if(playerLevel < MAXLEVEL){
@@ -1484,7 +1484,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		
 		// リザルト画面にポイント更新
 		PlayerPrefs.SetInt("TOTAL_POINT", totalPoint);
-		SingletonMonoBehaviour<MainScript>.Instance.CheckStatusBtnColor();
+		MainScript.Instance.CheckStatusBtnColor();
 		scoreText_Result.text = totalPoint + string.Empty;
 		distanceText_Result.text = totalDistance + "M";
 		bestDistanceText_Result.text = "BEST " + PlayerPrefs.GetInt ("BEST_DISTANCE") + "M";
@@ -1503,10 +1503,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		}
 
 		// プレイヤーを非表示
-		SingletonMonoBehaviour<MainScript>.Instance.player.SetActive (false);
+		MainScript.Instance.player.SetActive (false);
 
 		// すれ違った鳥さんを消す
-		foreach (Transform animal in SingletonMonoBehaviour<MainScript>.Instance.animalBox.transform) {
+		foreach (Transform animal in MainScript.Instance.animalBox.transform) {
 			animal.gameObject.SetActive (false);
 		}
 
@@ -1554,21 +1554,21 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			StartCoroutine (SystemManager.FadeCanvasGrounp (resultStatusBtn.GetComponent<CanvasGroup>(),2.6f,0.8f, true));
 		}
 
-		SingletonMonoBehaviour<SystemManager>.Instance.SetBlur (true);
+		SystemManager.Instance.SetBlur (true);
 
 		if (notificationCoroutine != null) {
 			StopCoroutine (notificationCoroutine);
 			notificationCoroutine = null;
-			iTween.MoveTo (SingletonMonoBehaviour<MainScript>.Instance.notification, iTween.Hash (
+			iTween.MoveTo (MainScript.Instance.notification, iTween.Hash (
 				"y", 425, 
 				"easeType", iTween.EaseType.easeOutQuad, 
 				"Time", 0.5f, 
 				"islocal", true));
 		}
 
-		SingletonMonoBehaviour<AdManager>.Instance.ShowBanner();
-		SingletonMonoBehaviour<SoundManager>.Instance.audioBGM.volume = 0.2f;
-		SingletonMonoBehaviour<SoundManager>.Instance.audioWind.volume = 0f;
+		AdManager.Instance.ShowBanner();
+		SoundManager.Instance.audioBGM.volume = 0.2f;
+		SoundManager.Instance.audioWind.volume = 0f;
 		// Input state is reset so the next run does not start with a stale drag.
 		touchDownPos = Input.mousePosition;
 		isTouching = false;
@@ -1589,7 +1589,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		yield return new WaitForSeconds (_waitTime);
 
 		// 移動音ならす
-		SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE (SingletonMonoBehaviour<SoundManager>.Instance.SE_meter, true); 
+		SoundManager.Instance.PlayStopSE (SoundManager.Instance.SE_meter, true); 
 
 		float timer = 0f;
 		int _distance = _fromValue;
@@ -1645,10 +1645,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			StartCoroutine (SystemManager.FadeCanvasGrounp (resultShareBtn.GetComponent<CanvasGroup>(),0f,0.8f, true));
 			StartCoroutine (SystemManager.FadeCanvasGrounp (resultStatusBtn.GetComponent<CanvasGroup>(),0f,0.8f, true));
 
-			SingletonMonoBehaviour<AdManager>.Instance.addVideoPoint = (int)(_levelUpValue * 0.1f);
+			AdManager.Instance.addVideoPoint = (int)(_levelUpValue * 0.1f);
 
 
-			resultVideoRewardText.text = "+" + SingletonMonoBehaviour<AdManager>.Instance.addVideoPoint + "M";
+			resultVideoRewardText.text = "+" + AdManager.Instance.addVideoPoint + "M";
 
 
 		} else {
@@ -1659,7 +1659,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			StartCoroutine (SystemManager.FadeCanvasGrounp (resultStatusBtn.GetComponent<CanvasGroup>(),0f,0.8f, true));
 
 			// レビュー導線
-			if(SingletonMonoBehaviour<MainScript>.Instance.isLevelUp && !PlayerPrefsEx.GetBool ("IS_REVIEWED_USER")){
+			if(MainScript.Instance.isLevelUp && !PlayerPrefsEx.GetBool ("IS_REVIEWED_USER")){
 				// The review prompt only shows after a level-up to levels 3, 5, 7 or 10, and only
 				// for players who have not reviewed.
 				switch(playerLevel){
@@ -1668,7 +1668,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 					case 7:
 					case 10:
 					// レビュー呼び出し
-					SingletonMonoBehaviour<MoveCamera>.Instance.reviewPanel.SetActive(true);
+					MoveCamera.Instance.reviewPanel.SetActive(true);
 					break;
 				}
 			}
@@ -1677,8 +1677,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	}
 
 	public void ShareDistance(){
-		string text = SingletonMonoBehaviour<SystemManager>.Instance.StringLocalizeText("I flew the winter sky " + totalDistance + " meters as a bird!","鳥になって冬の空を" + totalDistance + "m飛行！");
-    SingletonMonoBehaviour<SystemManager>.Instance.Share(text);
+		string text = SystemManager.Instance.StringLocalizeText("I flew the winter sky " + totalDistance + " meters as a bird!","鳥になって冬の空を" + totalDistance + "m飛行！");
+    SystemManager.Instance.Share(text);
 	}
 
 
@@ -1690,10 +1690,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	private IEnumerator LevelUp (int _toValue, int _levelUpValue)
 	{
 		// レベルアップ状態に
-		SingletonMonoBehaviour<MainScript>.Instance.isLevelUp = true;
-		SingletonMonoBehaviour<AdManager>.Instance.HideBanner();
+		MainScript.Instance.isLevelUp = true;
+		AdManager.Instance.HideBanner();
 		// 移動音止める
-		SingletonMonoBehaviour<SoundManager>.Instance.PlayStopSE (SingletonMonoBehaviour<SoundManager>.Instance.SE_meter, false); 
+		SoundManager.Instance.PlayStopSE (SoundManager.Instance.SE_meter, false); 
 
 
 		// レベルアップ演出
@@ -1704,13 +1704,13 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 		PlayerPrefs.SetInt ("LEVEL", playerLevel);
 		int newTotalDistance = _toValue - _levelUpValue;
-		int levelUpDistance = SingletonMonoBehaviour<LevelManager>.Instance.levelUpDistance[playerLevel];
+		int levelUpDistance = LevelManager.Instance.levelUpDistance[playerLevel];
 		PlayerPrefs.SetInt("TOTAL_DISTANCE", newTotalDistance);
 
 		levelText_Result.text = "LV." + playerLevel;
 		rateText_Result.text = "0M" + " / " + levelUpDistance + "M";
 		rateMeter_Result.fillAmount = 0f;
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_get [UnityEngine.Random.Range(0,SingletonMonoBehaviour<SoundManager>.Instance.SE_get.Length)]);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_get [UnityEngine.Random.Range(0,SoundManager.Instance.SE_get.Length)]);
 
 		if (flashCoroutine != null) {
 			StopCoroutine (flashCoroutine);
@@ -1719,7 +1719,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		flashCoroutine = StartCoroutine (SystemManager.FadeImageColor (flashPanel.GetComponent<Image> (), new Color (1f, 1f, 1f, 1f), new Color (1f, 1f, 1f, 0f), 0, 1));
 		resultInfoGroup.SetActive (false);
 
-		SingletonMonoBehaviour<SystemManager>.Instance.SetBlur (false);
+		SystemManager.Instance.SetBlur (false);
 		iTween.MoveTo (gameObject, iTween.Hash (
 			"x", 0, 
 			"y", 20, 
@@ -1731,7 +1731,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			"Time", 5));
 
 		yield return new WaitForSeconds (3f);
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SingletonMonoBehaviour<SoundManager>.Instance.SE_LevelUpBefore);
+		SoundManager.Instance.PlaySE (SoundManager.Instance.SE_LevelUpBefore);
 
 		// カーブワールド直線に（ばね感）
 		yield return new WaitForSeconds (1f);
@@ -1750,8 +1750,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		yield return new WaitForSeconds (0.5f);
 		flashPanel.GetComponent<Image> ().color = new Color (1f, 1f, 1f, 0f);
 
-		SingletonMonoBehaviour<MainScript>.Instance.NotificationText ("<color=#FFDE6A>UNLOCK! </color>" + SingletonMonoBehaviour<ColorManager>.Instance.worldColorList [playerLevel].colorName, SingletonMonoBehaviour<SoundManager>.Instance.SE_LevelUp, 3.5f);
-		SingletonMonoBehaviour<MainScript>.Instance.ChangeTime (playerLevel);
+		MainScript.Instance.NotificationText ("<color=#FFDE6A>UNLOCK! </color>" + ColorManager.Instance.worldColorList [playerLevel].colorName, SoundManager.Instance.SE_LevelUp, 3.5f);
+		MainScript.Instance.ChangeTime (playerLevel);
 
 		yield return new WaitForSeconds (3f);
 
@@ -1759,8 +1759,8 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 		yield return new WaitForSeconds (1f);
 
-		SingletonMonoBehaviour<SystemManager>.Instance.SetBlur (true);
-		SingletonMonoBehaviour<AdManager>.Instance.ShowBanner();
+		SystemManager.Instance.SetBlur (true);
+		AdManager.Instance.ShowBanner();
 		flashPanel.SetActive (false);
 
 		// レベルアップアニメーション
@@ -1786,10 +1786,10 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 		}
 
 		// 統計送信
-		SingletonMonoBehaviour<AnalyticsManager>.Instance.SendAnalytics ("LevelUp", "PlayCount", "Lv." + playerLevel, PlayerPrefs.GetInt ("PLAY_COUNT"));
+		AnalyticsManager.Instance.SendAnalytics ("LevelUp", "PlayCount", "Lv." + playerLevel, PlayerPrefs.GetInt ("PLAY_COUNT"));
 		if(!PlayerPrefsEx.GetBool("IS_PURCHASED_USER")){
-			SingletonMonoBehaviour<AnalyticsManager>.Instance.SendAnalytics ("LevelUp", "PointVideCount", "Lv." + playerLevel, PlayerPrefs.GetInt ("POINT_VIDEO_COUNT"));
-			SingletonMonoBehaviour<AnalyticsManager>.Instance.SendAnalytics ("LevelUp", "RevivePlayCount", "Lv." + playerLevel, PlayerPrefs.GetInt ("REVIVE_VIDEO_COUNT"));
+			AnalyticsManager.Instance.SendAnalytics ("LevelUp", "PointVideCount", "Lv." + playerLevel, PlayerPrefs.GetInt ("POINT_VIDEO_COUNT"));
+			AnalyticsManager.Instance.SendAnalytics ("LevelUp", "RevivePlayCount", "Lv." + playerLevel, PlayerPrefs.GetInt ("REVIVE_VIDEO_COUNT"));
 		}
 
 		yield return null;

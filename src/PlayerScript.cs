@@ -11,35 +11,35 @@ public class PlayerScript : MonoBehaviour
 {
     private void OnTriggerEnter(Collider col)
     {
-        if (SingletonMonoBehaviour<MoveCamera>.Instance.isBoost) { return; }
-        if (SingletonMonoBehaviour<MoveCamera>.Instance.state != MoveCamera.GameState.Play) { return; }
+        if (MoveCamera.Instance.isBoost) { return; }
+        if (MoveCamera.Instance.state != MoveCamera.GameState.Play) { return; }
 
         switch (col.tag)
         {
             case "Target":
             case "Ally":
-                if(SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode && SingletonMonoBehaviour<MainScript>.Instance.tutorialNo == 3)
+                if(MainScript.Instance.isTutorialMode && MainScript.Instance.tutorialNo == 3)
                 {
-                    SingletonMonoBehaviour<MainScript>.Instance.tutorialNo = 4;
+                    MainScript.Instance.tutorialNo = 4;
                 }
-                if (!SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode)
+                if (!MainScript.Instance.isTrainingMode)
                 {
                     // Assumes objects tagged Target or Ally carry an AllyScript.
                     int allyPoint = col.gameObject.GetComponent<AllyScript>().myPoint;
-                    SingletonMonoBehaviour<MoveCamera>.Instance.point += allyPoint;
-                    SingletonMonoBehaviour<MoveCamera>.Instance.scoreText_Play.text = SingletonMonoBehaviour<MoveCamera>.Instance.point + "";
+                    MoveCamera.Instance.point += allyPoint;
+                    MoveCamera.Instance.scoreText_Play.text = MoveCamera.Instance.point + "";
 
                     Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
                     // Puts the "+N" popup 150 pixels above the player's screen position, then
                     // converts it to the UI camera's world space.
                     screenPos.y += 150;
-                    Vector3 worldPos = SingletonMonoBehaviour<MainScript>.Instance.UICamera.ScreenToWorldPoint(screenPos);
+                    Vector3 worldPos = MainScript.Instance.UICamera.ScreenToWorldPoint(screenPos);
                     // Positions the prefab asset before instantiating it, so the copy inherits
                     // that position.
-                    SingletonMonoBehaviour<MainScript>.Instance.pointTextPrefab.transform.localPosition = worldPos;
-                    GameObject pointText = Instantiate(SingletonMonoBehaviour<MainScript>.Instance.pointTextPrefab);
+                    MainScript.Instance.pointTextPrefab.transform.localPosition = worldPos;
+                    GameObject pointText = Instantiate(MainScript.Instance.pointTextPrefab);
                     pointText.GetComponent<Text>().text = "+ " + allyPoint;
-                    pointText.transform.SetParent(SingletonMonoBehaviour<MoveCamera>.Instance.playPanel.gameObject.transform);
+                    pointText.transform.SetParent(MoveCamera.Instance.playPanel.gameObject.transform);
                     pointText.transform.localScale = Vector3.one * 0.6f;
                     // The popup rises and falls over 0.4 + 0.4 seconds, and Destroy at 0.8 seconds
                     // matches that total.
@@ -49,18 +49,16 @@ public class PlayerScript : MonoBehaviour
                     Destroy(pointText, 0.8f);
 
                     //エネルギー回復
-                    SingletonMonoBehaviour<MoveCamera>.Instance.energy = SingletonMonoBehaviour<MoveCamera>.Instance.maxEnergy;
+                    MoveCamera.Instance.energy = MoveCamera.Instance.maxEnergy;
                 }
                 // Every pickup, even in training, restores full speed.
-                SingletonMonoBehaviour<MoveCamera>.Instance.speed = SingletonMonoBehaviour<MoveCamera>.Instance.topSpeed;
-                if (!SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode)
+                MoveCamera.Instance.speed = MoveCamera.Instance.topSpeed;
+                if (!MainScript.Instance.isTutorialMode)
                 {
-                    SingletonMonoBehaviour<SoundManager>
-                        .Instance.PlaySE(SingletonMonoBehaviour<SoundManager>
-                        .Instance.SE_get[Random.Range(0, SingletonMonoBehaviour<SoundManager>.Instance.SE_get.Length)]);
+                    SoundManager.Instance.PlaySE(SoundManager.Instance.SE_get[Random.Range(0, SoundManager.Instance.SE_get.Length)]);
                 }
 
-                SingletonMonoBehaviour<MainScript>.Instance.ShineLight();
+                MainScript.Instance.ShineLight();
                 // Deactivated rather than destroyed, so the animal can be reused and OnEnable runs
                 // again.
                 col.gameObject.SetActive(false);
@@ -71,7 +69,7 @@ public class PlayerScript : MonoBehaviour
             default:
                 // In training an enemy is removed but Crash is still called, just as for every
                 // other untagged contact.
-                if (SingletonMonoBehaviour<MainScript>.Instance.isTrainingMode)
+                if (MainScript.Instance.isTrainingMode)
                 {
                     if (col.tag == "Enemy")
                     {
@@ -79,7 +77,7 @@ public class PlayerScript : MonoBehaviour
                     }
                 }
                 Debug.Log(col.gameObject.tag + "タグの" + col.gameObject.name + "に接触");
-                SingletonMonoBehaviour<MoveCamera>.Instance.Crash();
+                MoveCamera.Instance.Crash();
                 break;
         }
     }

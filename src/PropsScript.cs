@@ -7,13 +7,13 @@ public class PropsScript : MonoBehaviour
     {
         if (this.gameObject.activeSelf)
         {
-            if (this.transform.position.z < SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance)
+            if (this.transform.position.z < MoveCamera.Instance.totalDistance)
             {
                 this.gameObject.SetActive(false);
 
                 // Requests a bush at this prop's z plus 200; for example, a prop at z 50 asks for
                 // one at 250.
-                SingletonMonoBehaviour<MainScript>.Instance.CreateBush(1, this.transform.position.z + 200.0f);
+                MainScript.Instance.CreateBush(1, this.transform.position.z + 200.0f);
             }
         }
     }

@@ -33,11 +33,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     //音量変更
     void Update()
     {
-        if (SingletonMonoBehaviour<MoveCamera>.Instance.state == MoveCamera.GameState.Play)
+        if (MoveCamera.Instance.state == MoveCamera.GameState.Play)
         {
             // Wind volume follows the larger steering axis: powerX 0.2 and powerY -0.3 give 0.3 *
             // 2 + 0.1 = 0.7; it is never below 0.1 during play.
-            audioWind.volume = Mathf.Max(Mathf.Abs(SingletonMonoBehaviour<MoveCamera>.Instance.powerX), Mathf.Abs(SingletonMonoBehaviour<MoveCamera>.Instance.powerY)) * 2 + 0.1f;
+            audioWind.volume = Mathf.Max(Mathf.Abs(MoveCamera.Instance.powerX), Mathf.Abs(MoveCamera.Instance.powerY)) * 2 + 0.1f;
         }
     }
 

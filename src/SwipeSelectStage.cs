@@ -46,13 +46,13 @@ public class SwipeSelectStage : MonoBehaviour
             // 1080-pixel screen. A right swipe passes false and a left swipe passes true.
             if (newPos.x > Screen.width / 20.0f)
             {
-                SingletonMonoBehaviour<MoveCamera>.Instance.SelectStage(false);
+                MoveCamera.Instance.SelectStage(false);
                 isSwipe = true;
             }
 
             if (newPos.x < -(Screen.width / 20.0f))
             {
-                SingletonMonoBehaviour<MoveCamera>.Instance.SelectStage(true);
+                MoveCamera.Instance.SelectStage(true);
                 isSwipe = true;
             }
         }
@@ -101,31 +101,31 @@ public class SwipeSelectStage : MonoBehaviour
         {
             // In tutorial mode a tap swaps the title for the tutorial panels and loops the hint
             // animations instead of starting a game.
-            if (SingletonMonoBehaviour<MainScript>.Instance.isTutorialMode)
+            if (MainScript.Instance.isTutorialMode)
             {
-                SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SingletonMonoBehaviour<SoundManager>.Instance.SE_stageSelect);
-                SingletonMonoBehaviour<MoveCamera>.Instance.titlePanel.SetActive(false);
-                SingletonMonoBehaviour<MoveCamera>.Instance.tutorialPanel.SetActive(true);
-                SingletonMonoBehaviour<MoveCamera>.Instance.selectControlPanel.SetActive(true);
+                SoundManager.Instance.PlaySE(SoundManager.Instance.SE_stageSelect);
+                MoveCamera.Instance.titlePanel.SetActive(false);
+                MoveCamera.Instance.tutorialPanel.SetActive(true);
+                MoveCamera.Instance.selectControlPanel.SetActive(true);
 
-                SingletonMonoBehaviour<MoveCamera>.Instance.tutorialPhone.SetActive(false);
-                SingletonMonoBehaviour<MoveCamera>.Instance.tutorialFinger.SetActive(false);
-                SingletonMonoBehaviour<MoveCamera>.Instance.tutorialFinger.SetActive(false);
+                MoveCamera.Instance.tutorialPhone.SetActive(false);
+                MoveCamera.Instance.tutorialFinger.SetActive(false);
+                MoveCamera.Instance.tutorialFinger.SetActive(false);
 
                 // The three hints ping-pong every 1.5 seconds in step: the finger and bird slide
                 // one unit left while the phone tilts 10 degrees.
-                iTween.MoveBy(SingletonMonoBehaviour<MoveCamera>.Instance.selectControlFinger, iTween.Hash("x",-1, "easeType", iTween.EaseType.easeInOutQuad, "loopType", iTween.LoopType.pingPong, "Time",1.5, "islocal", true));
-                iTween.RotateTo(SingletonMonoBehaviour<MoveCamera>.Instance.selectControlPhone, iTween.Hash("z", 10, "easeType", iTween.EaseType.easeInOutQuad, "loopType", iTween.LoopType.pingPong, "Time", 1.5, "islocal", true));
-                iTween.MoveBy(SingletonMonoBehaviour<MoveCamera>.Instance.selectControlBird, iTween.Hash("x", -1, "easeType", iTween.EaseType.easeInOutQuad, "loopType", iTween.LoopType.pingPong, "Time", 1.5, "islocal", true));
+                iTween.MoveBy(MoveCamera.Instance.selectControlFinger, iTween.Hash("x",-1, "easeType", iTween.EaseType.easeInOutQuad, "loopType", iTween.LoopType.pingPong, "Time",1.5, "islocal", true));
+                iTween.RotateTo(MoveCamera.Instance.selectControlPhone, iTween.Hash("z", 10, "easeType", iTween.EaseType.easeInOutQuad, "loopType", iTween.LoopType.pingPong, "Time", 1.5, "islocal", true));
+                iTween.MoveBy(MoveCamera.Instance.selectControlBird, iTween.Hash("x", -1, "easeType", iTween.EaseType.easeInOutQuad, "loopType", iTween.LoopType.pingPong, "Time", 1.5, "islocal", true));
 
             }
             else
             {
                 // Starts only when playerLevel has reached startStageNo, or when debug mode
                 // bypasses that check.
-                if (SingletonMonoBehaviour<MoveCamera>.Instance.playerLevel >= SingletonMonoBehaviour<MainScript>.Instance.startStageNo || SingletonMonoBehaviour<DebugManager>.Instance.isDebug)
+                if (MoveCamera.Instance.playerLevel >= MainScript.Instance.startStageNo || DebugManager.Instance.isDebug)
                 {
-                    SingletonMonoBehaviour<MoveCamera>.Instance.StartGame();
+                    MoveCamera.Instance.StartGame();
                 }
             }
         }

@@ -16,7 +16,7 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
 
     public void QuitApp()
     {
-        SingletonMonoBehaviour<AdManager>.Instance.HideBanner();
+        AdManager.Instance.HideBanner();
         Application.Quit();
     }
 
@@ -30,12 +30,12 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         if (open)
         {
             QuitAppPopUp.transform.parent.gameObject.SetActive(true);
-            SingletonMonoBehaviour<AdManager>.Instance.ShowBanner();
+            AdManager.Instance.ShowBanner();
         }
         else
         {
             QuitAppPopUp.transform.parent.gameObject.SetActive(false);
-            SingletonMonoBehaviour<AdManager>.Instance.HideBanner();
+            AdManager.Instance.HideBanner();
         }
     }
 
@@ -46,11 +46,11 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         PlayerPrefsEx.SetBool("IS_REVIEWED_USER", true);
         if (_fromBtn)
         {
-            SingletonMonoBehaviour<AnalyticsManager>.Instance.SendAnalytics("Review", "Lv." + SingletonMonoBehaviour<MoveCamera>.Instance.playerLevel + "from Button", "true",1);
+            AnalyticsManager.Instance.SendAnalytics("Review", "Lv." + MoveCamera.Instance.playerLevel + "from Button", "true",1);
         }
         else
         {
-            SingletonMonoBehaviour<AnalyticsManager>.Instance.SendAnalytics("Review", "Lv." + SingletonMonoBehaviour<MoveCamera>.Instance.playerLevel, "true",1);
+            AnalyticsManager.Instance.SendAnalytics("Review", "Lv." + MoveCamera.Instance.playerLevel, "true",1);
         }
         
         Application.OpenURL("https://play.google.com/store/apps/details?id=net.mivanix.whitetrip");
@@ -72,18 +72,18 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         if (Input.GetKeyUp(KeyCode.Escape) ||
             Input.GetKeyUp(KeyCode.LeftArrow))
         {
-            switch (SingletonMonoBehaviour<MoveCamera>.Instance.state)
+            switch (MoveCamera.Instance.state)
             {
                 // On the title screen, back closes an open settings or status panel first and only
                 // offers quitting when neither is open.
                 case MoveCamera.GameState.Ready:
-                    if (SingletonMonoBehaviour<MoveCamera>.Instance.settingPanel.activeSelf)
+                    if (MoveCamera.Instance.settingPanel.activeSelf)
                     {
-                        SingletonMonoBehaviour<MainScript>.Instance.OpenSetting();
+                        MainScript.Instance.OpenSetting();
                     }
-                    else if (SingletonMonoBehaviour<MoveCamera>.Instance.statusPanel.activeSelf)
+                    else if (MoveCamera.Instance.statusPanel.activeSelf)
                     {
-                        SingletonMonoBehaviour<MainScript>.Instance.OpenStatus();
+                        MainScript.Instance.OpenStatus();
                     }
                     else
                     {
@@ -91,18 +91,18 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
                     }
                     break;
                 case MoveCamera.GameState.Play:
-                    SingletonMonoBehaviour<MoveCamera>.Instance.Pause(true);
+                    MoveCamera.Instance.Pause(true);
                     break;
                 case MoveCamera.GameState.Pause:
-                    SingletonMonoBehaviour<MoveCamera>.Instance.Pause(false);
+                    MoveCamera.Instance.Pause(false);
                     break;
                 case MoveCamera.GameState.Chance:
                     // Back is ignored in the Chance state.
                     break;
                 case MoveCamera.GameState.Finish:
-                    if (SingletonMonoBehaviour<MoveCamera>.Instance.resultReplayBtn.activeSelf)
+                    if (MoveCamera.Instance.resultReplayBtn.activeSelf)
                     {
-                        SingletonMonoBehaviour<MainScript>.Instance.Retry();
+                        MainScript.Instance.Retry();
                     }
                     break;
             }
@@ -125,15 +125,15 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         // The two requests run one after the other; a failed request leaves the text at whatever
         // WWW returns.
         yield return storeLinkWWW;
-        SingletonMonoBehaviour<MainScript>.Instance.storeLinkText = storeLinkWWW.text;
+        MainScript.Instance.storeLinkText = storeLinkWWW.text;
         WWW vineLinkWWW = new WWW("https://studio.example/whitetrip/vineLinkText.html");
         yield return vineLinkWWW;
-        SingletonMonoBehaviour<MainScript>.Instance.vineLinkText = vineLinkWWW.text;
+        MainScript.Instance.vineLinkText = vineLinkWWW.text;
     }
 
     public void Share(string _text)
     {
-        SocialConnector.SocialConnector.Share(_text + " " + SingletonMonoBehaviour<MainScript>.Instance.storeLinkText + " " + SingletonMonoBehaviour<MainScript>.Instance.vineLinkText);
+        SocialConnector.SocialConnector.Share(_text + " " + MainScript.Instance.storeLinkText + " " + MainScript.Instance.vineLinkText);
     }
 
     public static bool IsHitUI()
@@ -265,11 +265,11 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         while (time <= fadeTime)
         {
             Color color = Color.Lerp(_from, _to, time / fadeTime);
-            SingletonMonoBehaviour<MainScript>.Instance.gradientSkybox.SetColor("_Color1", color);
+            MainScript.Instance.gradientSkybox.SetColor("_Color1", color);
             time += Time.unscaledDeltaTime;
             yield return null;
         }
-        SingletonMonoBehaviour<MainScript>.Instance.gradientSkybox.SetColor("_Color1", _to);
+        MainScript.Instance.gradientSkybox.SetColor("_Color1", _to);
     }
 
     public static IEnumerator FadeSkyBottomColor(Color _from, Color _to, float waitTime, float fadeTime)
@@ -280,13 +280,13 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         while (time <= fadeTime)
         {
             Color color = Color.Lerp(_from, _to, time / fadeTime);
-            SingletonMonoBehaviour<MainScript>.Instance.gradientSkybox.SetColor("_Color2", color);
-            SingletonMonoBehaviour<MainScript>.Instance.gradientSkybox.SetColor("_Color3", color);
+            MainScript.Instance.gradientSkybox.SetColor("_Color2", color);
+            MainScript.Instance.gradientSkybox.SetColor("_Color3", color);
             time += Time.unscaledDeltaTime;
             yield return null;
         }
-        SingletonMonoBehaviour<MainScript>.Instance.gradientSkybox.SetColor("_Color2", _to);
-        SingletonMonoBehaviour<MainScript>.Instance.gradientSkybox.SetColor("_Color3", _to);
+        MainScript.Instance.gradientSkybox.SetColor("_Color2", _to);
+        MainScript.Instance.gradientSkybox.SetColor("_Color3", _to);
     }
 
     public static IEnumerator FadeFogColor(Color _from, Color _to, float fadeTime)
@@ -446,12 +446,12 @@ public class SystemManager : SingletonMonoBehaviour<SystemManager>
         {
             Time.timeScale = Mathf.Lerp(_fromValue, _toValue, time / _fadeTime);
             // BGM pitch follows the time scale, so slow motion also slows the music.
-            SingletonMonoBehaviour<SoundManager>.Instance.audioBGM.pitch = Mathf.Lerp(_fromValue, _toValue, time / _fadeTime);
+            SoundManager.Instance.audioBGM.pitch = Mathf.Lerp(_fromValue, _toValue, time / _fadeTime);
             time += Time.unscaledDeltaTime;
             yield return null;
         }
         Time.timeScale = _toValue;
-        SingletonMonoBehaviour<SoundManager>.Instance.audioBGM.pitch = _toValue;
+        SoundManager.Instance.audioBGM.pitch = _toValue;
     }
 
 }

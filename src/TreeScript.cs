@@ -12,7 +12,7 @@ public class TreeScript : MonoBehaviour
         {
             // The shadow is optional. When it is assigned, it is hidden together with the tree as
             // soon as the camera's travelled distance passes the tree's z.
-            if (this.transform.position.z < SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance)
+            if (this.transform.position.z < MoveCamera.Instance.totalDistance)
             {
                 if (shadow != null)
                 {
@@ -24,7 +24,7 @@ public class TreeScript : MonoBehaviour
 
             if (shadow != null && !shadow.activeSelf)
             {
-                if (this.transform.position.z < SingletonMonoBehaviour<MoveCamera>.Instance.totalDistance + 100.0f)
+                if (this.transform.position.z < MoveCamera.Instance.totalDistance + 100.0f)
                 {
                 }
             }
