@@ -22,54 +22,54 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 数値
 	//////
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public int playerLevel;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public int point;
 	private Animator animator;
 	private float noiseX;
 	private float noiseY;
 	public float minSpeed;
-	[HeaderAttribute ("数値")]
+	[Header ("数値")]
 	public float maxSpeed = 8f;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public float speed;
 	public float topSpeed = 15f;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public int totalDistance;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public float energy;
 	private int interval = 500;
 	public float maxEnergy = 10f;
 	public Color fullEnergyColor;
 	public Color emptyEnergyColor;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public float heightToGround;
 	[Range (-1, 1)]
 	public float powerX;
 	[Range (-1, 1)]
 	public float powerY;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public float protectTime;
 	#endregion
 
 	#region フラグ
 	//////
-	[ReadOnlyAttribute]
-	[HeaderAttribute ("フラグ")]
+	[ReadOnly]
+	[Header ("フラグ")]
 	public bool isBoost;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public bool isTouching;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public bool isSmoothPerling;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public bool isProtect;
 	#endregion
 
 	#region 状態
 	//////
-	[ReadOnlyAttribute]
-	[HeaderAttribute ("状態")]
+	[ReadOnly]
+	[Header ("状態")]
 	public GameState state;
 	#endregion
 
@@ -81,7 +81,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region レイヤー
 	//////
-	[HeaderAttribute ("レイヤー")]
+	[Header ("レイヤー")]
 	public LayerMask groundLayer;
 	public LayerMask playerLayer;
 	public LayerMask allyLayer;
@@ -89,7 +89,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 参照モデル
 	//////
-	[HeaderAttribute ("参照モデル")]
+	[Header ("参照モデル")]
 	public GameObject letterBox;
 	public GameObject mainCamera;
 	public GameObject subCamera;
@@ -98,20 +98,20 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region カーブワールド
 	//////
-	[HeaderAttribute ("カーブワールド")]
+	[Header ("カーブワールド")]
 	public VacuumShaders.CurvedWorld.CurvedWorld_Controller CurvedWorldController;
 	#endregion
 
 	#region タイトル
 	//////
-	[HeaderAttribute ("タイトル")]
+	[Header ("タイトル")]
 	public GameObject titlePanel;
 	public GameObject title;
 	#endregion
 
 	#region ステージセレクト
 	//////
-	[HeaderAttribute ("ステージセレクト")]
+	[Header ("ステージセレクト")]
 	public GameObject stageSelect;
 	public Text levelText_stageSelect;
 	public Text rateText_stageSelect;
@@ -125,7 +125,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region チュートリアル
 	//////
-	[HeaderAttribute ("チュートリアル")]
+	[Header ("チュートリアル")]
 	public GameObject tutorialPanel;
 	public GameObject selectControlPanel;
 	public GameObject selectControlFinger;
@@ -134,14 +134,14 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 	public GameObject tutorialPhone;
 	public GameObject tutorialFinger;
 	public GameObject tutorialBird;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public GameObject tutorialTarget;
 	public GameObject tutorialTargetCircle;
 	#endregion
 
 	#region コルーチン
 	//////
-	[HeaderAttribute ("コルーチン")]
+	[Header ("コルーチン")]
 	public Coroutine notificationCoroutine;
 	Coroutine chanceTimerCoroutine;
 	IEnumerator textFadeCoroutine;
@@ -152,7 +152,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 設定画面
 	//////
-	[HeaderAttribute ("設定画面")]
+	[Header ("設定画面")]
 	// パネル
 	public GameObject settingPanel;
 	// 設定ボタン
@@ -175,7 +175,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 能力画面
 	//////
-	[HeaderAttribute ("能力画面")]
+	[Header ("能力画面")]
 	public GameObject statusPanel;
 	public Text pointText_Status;
 	public GameObject speedBtn;
@@ -195,14 +195,14 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region About画面
 	//////
-	[HeaderAttribute ("About画面")]
+	[Header ("About画面")]
 	public GameObject aboutAppPanel;
 	public GameObject btnTrade;
 	#endregion
 
 	#region プレイ画面
 	//////
-	[HeaderAttribute ("プレイ画面")]
+	[Header ("プレイ画面")]
 	// パネル
 	public GameObject playPanel;
 	// テキスト
@@ -215,14 +215,14 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 練習モード画面
 	//////
-	[HeaderAttribute ("練習モード画面")]
+	[Header ("練習モード画面")]
 	public GameObject trainingModePanel;
 	public GameObject trainingModeTextObj;
 	#endregion
 
 	#region チャンス画面
 	//////
-	[HeaderAttribute ("チャンス画面")]
+	[Header ("チャンス画面")]
 	// パネル
 	public GameObject chancePanel;
 	// タイマーゲージ
@@ -241,7 +241,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 一時停止画面
 	//////
-	[HeaderAttribute ("一時停止画面")]
+	[Header ("一時停止画面")]
 	// パネル
 	public GameObject pausePanel;
 	// ボタン
@@ -255,7 +255,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 結果画面
 	//////
-	[HeaderAttribute ("結果画面")]
+	[Header ("結果画面")]
 	// パネル
 	public GameObject resultPanel;
 	// 獲得スコア
@@ -289,17 +289,17 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 位置情報
 	//////
-	[HeaderAttribute ("位置情報")]
-	[ReadOnlyAttribute]
+	[Header ("位置情報")]
+	[ReadOnly]
 	public Vector3 touchDownPos;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public Vector3 swipeDist;
 	#endregion
 
 	#region 端末情報
 	//////
-	[HeaderAttribute ("端末情報")]
-	[ReadOnlyAttribute]
+	[Header ("端末情報")]
+	[ReadOnly]
 	public Vector2 displayResolution;
 	#endregion
 
@@ -317,7 +317,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 	#region 設定数値
 	//////
-	[HeaderAttribute ("設定数値")]
+	[Header ("設定数値")]
 	public float multipleSpeed = 1f;
 	#endregion
 
