@@ -250,7 +250,7 @@ public class MainScript : SingletonMonoBehaviour<MainScript>
 		int levelUpDist;
 		// levelUpDistance is read by level, so levels 1 to 9 need entries. From level 10 up, the
 		// screen shows MAX.
-		if( MoveCamera.Instance.playerLevel < 10 )
+		if( MoveCamera.Instance.playerLevel < MoveCamera.MAXLEVEL )
 		{
 			levelUpDist = LevelManager.Instance.levelUpDistance[ MoveCamera.Instance.playerLevel ];
 		  MoveCamera.Instance.levelText_stageSelect.text = "LV." + MoveCamera.Instance.playerLevel;

@@ -511,7 +511,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 
 			// 地面からの高さ取得
 			RaycastHit hit;
-			if (Physics.Raycast (playerPos, Vector3.down, out hit, 100, (int)groundLayer)) {
+			if (Physics.Raycast (playerPos, Vector3.down, out hit, 100, groundLayer)) {
 				// The player is held between the ground hit and clampHeight; the camera keeps 0.5
 				// above ground and 1 below the ceiling.
 				playerMargin.y = Mathf.Clamp (playerMargin.y, hit.point.y, clampHeight);
@@ -525,7 +525,7 @@ public class MoveCamera : SingletonMonoBehaviour<MoveCamera>
 			Vector3 start = playerMargin;
 
 			// Rayの衝突箇所があるかどうか
-			if (Physics.Raycast (start, Vector3.down, out hit, 100.0f, (int)groundLayer)) {
+			if (Physics.Raycast (start, Vector3.down, out hit, 100.0f, groundLayer)) {
 				// heightToGround is measured from the player's target position and feeds next
 				// frame's upward tilt limit, so it lags by one frame.
 				heightToGround = hit.distance;
