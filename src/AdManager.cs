@@ -234,14 +234,14 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
                 MoveCamera.Instance.AddRewardPoint();
 
                 //回数を記録
-                int b = PlayerPrefs.GetInt(DataManager.POINT_VIDEO_COUNT);
-                PlayerPrefs.SetInt(DataManager.POINT_VIDEO_COUNT, b + 1);
+                int pointVideoCount = PlayerPrefs.GetInt(DataManager.POINT_VIDEO_COUNT);
+                PlayerPrefs.SetInt(DataManager.POINT_VIDEO_COUNT, pointVideoCount + 1);
                 break;
             case RewardType.Revive:
 
                 //回数を記録
-                int c = PlayerPrefs.GetInt(DataManager.REVIVE_VIDEO_COUNT);
-                PlayerPrefs.SetInt(DataManager.REVIVE_VIDEO_COUNT, c + 1);
+                int reviveVideoCount = PlayerPrefs.GetInt(DataManager.REVIVE_VIDEO_COUNT);
+                PlayerPrefs.SetInt(DataManager.REVIVE_VIDEO_COUNT, reviveVideoCount + 1);
                 break;
         }
 
